@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class LC_LauncherStageBase : MonoBehaviour {
+    public enum StageResult
+    {
+        SR_NONE,
+        SR_SUCCESS,
+        SR_ERROR,
+    }
+
+    protected StageResult m_eStageResult;
+    public StageResult Result { get { return m_eStageResult; } }
+
+    public virtual void Start()
+    {
+        m_eStageResult = StageResult.SR_NONE;
+    }
+
+    public virtual void Stop()
+    {
+        m_eStageResult = StageResult.SR_NONE;
+    }
+
+}
