@@ -49,7 +49,7 @@ public class LC_LauncherStage_Prepare : LC_LauncherStageBase
                 yield return null;
             }
             lDownloadSize += kDownloadTask.NowSize;
-            if (kDownloadTask.DownloadResult != UT_HttpDownloadTask.ResultType.HDR_SUCCESS)
+            if (kDownloadTask.DownloadResult != enum_HttpDownload_Result.SUCCESS)
             {
                 downloadingInfo.LoadingError();
                 UT_Helper.ShowNotifyDialog(LC_Localization.Instance.Lang("Cannot_Download_Without_Internet") + kFileName + LC_Localization.Instance.Lang("Close_And_Retry"), enum_EventType.ET_DEFAULT_ERROR);

@@ -213,7 +213,7 @@ public class LC_LauncherFileHelper
                 Directory.CreateDirectory(destFileDir);
             }
 
-            File.Copy(file, destFileDir + @"\" + fileInfo.Name, true);
+            File.Copy(file, Path.Combine(destFileDir, fileInfo.Name), true);
         }
 
         if (deleteSourceDir)

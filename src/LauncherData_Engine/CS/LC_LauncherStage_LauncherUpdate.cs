@@ -89,7 +89,7 @@ public class LC_LauncherStage_LauncherUpdate : LC_LauncherStageBase
             }
             lFinishDownloadSize += kDownloadTask.NowSize;
             lRealDownloadSize += kDownloadTask.NowSize;
-            if (kDownloadTask.DownloadResult != UT_HttpDownloadTask.ResultType.HDR_SUCCESS)
+            if (kDownloadTask.DownloadResult != enum_HttpDownload_Result.SUCCESS)
             {
                 kDownloadingInfo.LoadingError();
                 LC_Event onError = new LC_Event();

@@ -662,7 +662,7 @@ public class LC_LauncherLogic : MonoBehaviour
         {
             LC_Event kEvent = new LC_Event();
             kEvent.m_eEventType = enum_EventType.ET_DEFAULT_ERROR;
-            kEvent.m_kVariableMap.SetString(enum_EventType.ET_FATAL_ERROR.ToString(), LC_Localization.Instance.Lang("Install_Path_Illegal"));
+            kEvent.m_kVariableMap.SetString(enum_EventType.ET_DEFAULT_ERROR.ToString(), LC_Localization.Instance.Lang("Install_Path_Illegal"));
             UT_Helper.NotifyEvent(kEvent);
             return;
         }
@@ -1152,7 +1152,7 @@ public class LC_LauncherLogic : MonoBehaviour
         {
             LC_Event kEvent = new LC_Event();
             kEvent.m_eEventType = enum_EventType.ET_DEFAULT_ERROR;
-            kEvent.m_kVariableMap.SetString(enum_EventType.ET_FATAL_ERROR.ToString(), LC_Localization.Instance.Lang("Game_Start_Error"));
+            kEvent.m_kVariableMap.SetString(enum_EventType.ET_DEFAULT_ERROR.ToString(), LC_Localization.Instance.Lang("Game_Start_Error"));
             UT_Helper.NotifyEvent(kEvent);
             return;
         }
@@ -1328,7 +1328,7 @@ public class LC_LauncherLogic : MonoBehaviour
             m_kTipMsg = kTipMsg;
         }
 
-        public void LoadingUpdate(long lFinishSize, long lRealDownloadSize, string kTipMsg)
+        public void LoadingUpdate(long lFinishSize, long lRealDownloadSize, string kTipMsg = "")
         {
             m_lFinishSize = lFinishSize;
             m_fProcess = (float)m_lFinishSize / (float)m_lNeedSize;
@@ -1351,7 +1351,7 @@ public class LC_LauncherLogic : MonoBehaviour
             m_bShowSpeed = show;
         }
 
-        public void LoadingError(string kErrorMsg)
+        public void LoadingError(string kErrorMsg = "")
         {
             m_eState = LoadingState.ERROR;
             m_kErrorMsg = kErrorMsg;

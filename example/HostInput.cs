@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// 玩家的输入：一行一个操作，在帧之间执行（鼠标与渲染的替代）
+/// "Type.Method [arg]" 调用场景中该对象的处理函数；"pick 名字 序号" 选下拉项；"fill 名字 文本" 填输入框；"screen" 打印可见文本
+/// </summary>
+public static class HostInput
+{
+    static BlockingCollection<string> m_kLines = new BlockingCollection<string>();
+
+    public static void Begin(TextReader kReader)
+    {
+        //文件夹、文件对话框以下一行作为回答
+        UT_WinDLL.ReadLine = _takeLine;
+
+        Thread kThread = new Thread(() =>
+        {
+            string strLine;
+            while ((strLine = kReader.ReadLine()) != null)
+            {
+                m_kLines.Add(strLine);
+            }
+            m_kLines.CompleteAdding();
+        });
+        kThread.IsBackground = true;
+        kThread.Start();
+    }
+
+    //每帧开始时执行已收到的输入；输入结束则停止运行
+    public static bool BeforeFrame()
+    {
+        string strLine;
+        while (m_kLines.TryTake(out strLine))
+        {
+            Execute(strLine);
+        }
+        return !m_kLines.IsCompleted;
+    }
+
+    public static void Execute(string strLine)
+    {
+        string[] kParts = strLine.Trim().Split(new char[] { ' ' }, 2);
+        string strArg = kParts.Length > 1 ? kParts[1].Trim() : null;
+        string[] kNameArg = (strArg ?? "").Split(new char[] { ' ' }, 2);
+        switch (kParts[0])
+        {
+            case "":
+                return;
+            case "screen":
+                PrintScreen();
+                return;
+            case "pick":
+                _find<Dropdown>(kNameArg[0]).value = int.Parse(kNameArg[1]);
+                return;
+            case "fill":
+                _find<InputField>(kNameArg[0]).text = kNameArg.Length > 1 ? kNameArg[1] : "";
+                return;
+        }
+
+        int iDot = kParts[0].LastIndexOf('.');
+        if (iDot <= 0)
+        {
+            Console.WriteLine("unknown input: " + strLine);
+            return;
+        }
+        Component kTarget = _find<Component>(kParts[0].Substring(0, iDot));
+        string strMethod = kParts[0].Substring(iDot + 1);
+        MethodInfo kMethod = kTarget == null ? null : kTarget.GetType()
+            .GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy)
+            .FirstOrDefault(m => m.Name == strMethod && m.GetParameters().Length == (strArg == null ? 0 : 1));
+        if (kMethod == null)
+        {
+            Console.WriteLine("no such handler: " + kParts[0]);
+            return;
+        }
+
+        object[] kArgs = kMethod.GetParameters().Select(p => _convert(strArg, p.ParameterType)).ToArray();
+        try
+        {
+            kMethod.Invoke(kMethod.IsStatic ? null : kTarget, kArgs);
+        }
+        catch (TargetInvocationException e)
+        {
+            Debug.LogError(e.InnerException);
+        }
+    }
+
+    //渲染的替代：可见的文本与输入框及其对象名
+    public static void PrintScreen()
+    {
+        foreach (GameObject kGo in Player.Objects.Where(go => go.activeInHierarchy).ToList())
+        {
+            Text kText = kGo.GetComponent<Text>();
+            InputField kInput = kGo.GetComponent<InputField>();
+            Dropdown kDropdown = kGo.GetComponent<Dropdown>();
+            Slider kSlider = kGo.GetComponent<Slider>();
+            if (kText != null && !string.IsNullOrEmpty(kText.text)) Console.WriteLine(kGo.name + ": " + kText.text);
+            if (kInput != null) Console.WriteLine(kGo.name + " [" + kInput.text + "]");
+            if (kDropdown != null) Console.WriteLine(kGo.name + " <" + kDropdown.value + "> " + string.Join(" | ", kDropdown.options.Select(o => o.text)));
+            if (kSlider != null) Console.WriteLine(kGo.name + " =" + kSlider.value.ToString("f2"));
+        }
+    }
+
+    static string _takeLine()
+    {
+        string strLine;
+        return m_kLines.TryTake(out strLine, Timeout.Infinite) ? strLine : null;
+    }
+
+    //按组件类型名或对象名找场景中的组件，可见的优先
+    static T _find<T>(string strName) where T : Component
+    {
+        foreach (bool bVisibleOnly in new bool[] { true, false })
+        {
+            foreach (GameObject kGo in Player.Objects)
+            {
+                if (bVisibleOnly && !kGo.activeInHierarchy) continue;
+                foreach (T kCom in kGo.GetComponents<T>())
+                {
+                    if (kCom.GetType().Name == strName || kGo.name == strName) return kCom;
+                }
+            }
+        }
+        Console.WriteLine("not in the scene: " + strName);
+        return null;
+    }
+
+    static object _convert(string strArg, Type kType)
+    {
+        if (kType == typeof(PointerEventData)) return new PointerEventData();
+        if (kType.IsEnum) return Enum.Parse(kType, strArg);
+        return Convert.ChangeType(strArg, kType);
+    }
+}

@@ -1,0 +1,11 @@
+namespace MoonCommonLib
+{
+    /// <summary>
+    /// 网络请求结果
+    /// </summary>
+    public enum NET_ERROR
+    {
+        SUCCESS,
+        FAILED,
+    }
+}
