@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -71,11 +72,22 @@ public static class HostInput
             Console.WriteLine("unknown input: " + strLine);
             return;
         }
-        Component kTarget = _find<Component>(kParts[0].Substring(0, iDot));
+        //按类型名找，再按对象名找有该处理函数的组件
+        string strName = kParts[0].Substring(0, iDot);
         string strMethod = kParts[0].Substring(iDot + 1);
-        MethodInfo kMethod = kTarget == null ? null : kTarget.GetType()
-            .GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy)
-            .FirstOrDefault(m => m.Name == strMethod && m.GetParameters().Length == (strArg == null ? 0 : 1));
+        Component kTarget = null;
+        MethodInfo kMethod = null;
+        foreach (Component kCom in _components().Where(c => c.GetType().Name == strName).Concat(_components().Where(c => c.gameObject.name == strName)))
+        {
+            kMethod = kCom.GetType()
+                .GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy)
+                .FirstOrDefault(m => m.Name == strMethod && m.GetParameters().Count(p => p.ParameterType != typeof(PointerEventData)) == (strArg == null ? 0 : 1));
+            if (kMethod != null)
+            {
+                kTarget = kCom;
+                break;
+            }
+        }
         if (kMethod == null)
         {
             Console.WriteLine("no such handler: " + kParts[0]);
@@ -115,22 +127,21 @@ public static class HostInput
         return m_kLines.TryTake(out strLine, Timeout.Infinite) ? strLine : null;
     }
 
-    //按组件类型名或对象名找场景中的组件，可见的优先
+    //场景中的组件，可见的优先
+    static IEnumerable<Component> _components()
+    {
+        List<GameObject> kObjects = Player.Objects.ToList();
+        return kObjects.Where(go => go.activeInHierarchy).Concat(kObjects.Where(go => !go.activeInHierarchy)).SelectMany(go => go.GetComponents<Component>());
+    }
+
     static T _find<T>(string strName) where T : Component
     {
-        foreach (bool bVisibleOnly in new bool[] { true, false })
+        T kFound = _components().OfType<T>().FirstOrDefault(c => c.gameObject.name == strName);
+        if (kFound == null)
         {
-            foreach (GameObject kGo in Player.Objects)
-            {
-                if (bVisibleOnly && !kGo.activeInHierarchy) continue;
-                foreach (T kCom in kGo.GetComponents<T>())
-                {
-                    if (kCom.GetType().Name == strName || kGo.name == strName) return kCom;
-                }
-            }
+            Console.WriteLine("not in the scene: " + strName);
         }
-        Console.WriteLine("not in the scene: " + strName);
-        return null;
+        return kFound;
     }
 
     static object _convert(string strArg, Type kType)

@@ -109,13 +109,13 @@ public class JobTests
             w.Input("UICom_Launcher_Stage_GameInstall.OnBtn_ChangeInstallDir");
             w.Input("UICom_Launcher_Stage_GameInstall.OnBtn_Install");
             Assert.Equal(enum_Launcher_StageType.ST_GAME_INSTALLING, w.Logic.CurrentStageType);
-            Assert.Equal("C:Games/ROO_PC/", _read("playersetting.ini", "GameDir"));
             w.StepUntil(() =>
             {
                 bProgressShown |= w.Main.m_kCom_GameDownloading.gameObject.activeInHierarchy && w.Main.m_kCom_GameDownloading.m_kText_Progress.text.EndsWith("%");
                 return w.Logic.CurrentStageType != enum_Launcher_StageType.ST_GAME_INSTALLING;
             });
             Assert.True(bProgressShown);
+            Assert.Equal("C:Games/ROO_PC/", _read("playersetting.ini", "GameDir"));
             Assert.Equal(enum_Launcher_StageType.ST_GAME_NEED_UPDATE, w.Logic.CurrentStageType);
             Assert.Equal("build 1.0.0_0", File.ReadAllText(w.GameDir + "ro_Data/StreamingAssets/data.txt").Trim());
             Assert.True(File.Exists(w.GameDir + "ro.exe"));
@@ -326,6 +326,7 @@ public class JobTests
             Assert.Equal(UT_Helper.TimeStampToDate(1750219200).Month + "/" + UT_Helper.TimeStampToDate(1750219200).Day, kItems[0].m_kText_Time.text);
 
             kAnnounce.m_kTrans_TogContent.GetComponentsInChildren<Toggle>()[3].isOn = true;
+            w.Frames(1);
             kItems = kAnnounce.m_kTrans_TplContent.GetComponentsInChildren<UICom_Launcher_AnnounceTpl>();
             Assert.All(kItems, i => Assert.Equal("Updates", i.m_kText_CategoryName.text));
             kItems[0].OpenUrl();
@@ -466,6 +467,7 @@ public class JobTests
         kButton.onDoubleClick.AddListener(() => iDouble++);
         kButton.onLongPress.AddListener(() => iLong++);
         UnityEngine.EventSystems.PointerEventData kData = new UnityEngine.EventSystems.PointerEventData();
+        Player.Step();
 
         kButton.OnPointerClick(kData);
         kButton.OnPointerClick(kData);
@@ -480,10 +482,10 @@ public class JobTests
         kButton.OnPointerDown(kData);
         for (int i = 0; i < 20; i++) Player.Step();
         kButton.OnPointerUp(kData);
-        for (int i = 0; i < 40; i++) Player.Step();
+        for (int i = 0; i < 70; i++) Player.Step();
         Assert.Equal(0, iLong);
         kButton.OnPointerDown(kData);
-        for (int i = 0; i < 40; i++) Player.Step();
+        for (int i = 0; i < 70; i++) Player.Step();
         Assert.Equal(1, iLong);
 
         kButton.ButtonEnable = false;

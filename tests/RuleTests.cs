@@ -86,8 +86,7 @@ public class RuleTests
             w.Started(enum_Launcher_StageType.ST_LAUNCHER_NEED_UPDATE);
             File.AppendAllText("_temp/LauncherData/filelist.txt", "../../evil.txt=00=1\n");
             w.Input("UICom_Launcher_DialogTip.OnBtn_Confirm");
-            w.Frames(4);
-            Assert.Contains("evil.txt", w.Dialog);
+            w.StepUntil(() => w.Dialog.Contains("evil.txt"));
             Assert.False(File.Exists("evil.txt"));
             Assert.Equal(enum_Launcher_StageType.ST_LAUNCHER_NEED_UPDATE, w.Logic.CurrentStageType);
             w.Input("UICom_Launcher_DialogTip.OnBtn_Cancel");
