@@ -26,11 +26,7 @@ public class LC_VariableMap
     public string GetString(string kKey)
     {
         string kValue;
-        if (kKey != null && m_kStringMap.TryGetValue(kKey, out kValue))
-        {
-            return kValue;
-        }
-        return "";
+        return m_kStringMap.TryGetValue(kKey, out kValue) ? kValue : "";
     }
 
     public void SetFloat(string kKey, float fValue)
@@ -42,10 +38,7 @@ public class LC_VariableMap
     public float GetFloat(string kKey)
     {
         float fValue;
-        if (kKey != null && m_kFloatMap.TryGetValue(kKey, out fValue))
-        {
-            return fValue;
-        }
-        return 0.0f;
+        m_kFloatMap.TryGetValue(kKey, out fValue);
+        return fValue;
     }
 }

@@ -5,16 +5,14 @@ using UnityEngine;
 /// </summary>
 public class UIBase : MonoBehaviour
 {
-    //显示
     public virtual void Show()
     {
-        UT_Helper.SetActive(gameObject, true);
+        gameObject.SetActive(true);
     }
 
-    //隐藏
     public virtual void Hide()
     {
-        UT_Helper.SetActive(gameObject, false);
+        gameObject.SetActive(false);
     }
 
     //播放动画, 返回动画时长
@@ -23,9 +21,8 @@ public class UIBase : MonoBehaviour
         return 0.0f;
     }
 
-    //是否显示中 (Show called and not hidden since)
     public virtual bool IsVisible()
     {
-        return gameObject != null && gameObject.activeSelf;
+        return gameObject.activeSelf;
     }
 }

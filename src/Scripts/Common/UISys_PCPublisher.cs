@@ -7,11 +7,6 @@ public class UISys_PCPublisher : UIBase
 {
     protected List<LC_Event> m_kEventList = new List<LC_Event>();
 
-    public override void Show()
-    {
-        UT_Helper.SetActive(gameObject, true);
-    }
-
     //事件排队
     public void PushEvent(LC_Event kEvent)
     {

@@ -8,8 +8,7 @@ namespace DG.Tweening
 {
     public enum Ease
     {
-        Linear,
-        OutQuad,
+        OutQuad,    // DOTween's default
         OutBack,
         InElastic,
         OutElastic,
@@ -17,59 +16,28 @@ namespace DG.Tweening
 
     public static class DOTween
     {
-        private static List<Tween> s_kTweens = new List<Tween>();
+        private static List<Tweener> s_kTweens = new List<Tweener>();
 
-        internal static void Add(Tween kTween)
+        internal static void Add(Tweener kTween)
         {
             s_kTweens.Add(kTween);
         }
 
-        // every tween of that target stops where it is (or jumps to its end)
-        internal static int Kill(object kTarget, bool bComplete)
+        // every tween of that target stops where it is
+        internal static void Kill(object kTarget)
         {
-            int iCount = 0;
-            foreach (Tween kTween in s_kTweens.ToArray())
-            {
-                if (!kTween.m_bKilled && ReferenceEquals(kTween.m_kTarget, kTarget))
-                {
-                    if (bComplete)
-                    {
-                        kTween.Complete();
-                    }
-                    kTween.m_bKilled = true;
-                    iCount++;
-                }
-            }
-            s_kTweens.RemoveAll(t => t.m_bKilled);
-            return iCount;
+            s_kTweens.RemoveAll(t => ReferenceEquals(t.m_kTarget, kTarget));
         }
 
         internal static void Tick(float fDelta)
         {
-            foreach (Tween kTween in s_kTweens.ToArray())
+            foreach (Tweener kTween in s_kTweens.ToArray())
             {
-                if (kTween.m_bKilled)
+                if (kTween.Advance(fDelta))
                 {
-                    continue;
-                }
-                // the target was destroyed: the tween goes with it
-                UnityEngine.Object kUnityTarget = kTween.m_kTarget as UnityEngine.Object;
-                if (!ReferenceEquals(kUnityTarget, null) && kUnityTarget == null)
-                {
-                    kTween.m_bKilled = true;
-                    continue;
-                }
-                try
-                {
-                    kTween.Advance(fDelta);
-                }
-                catch (Exception kEx)
-                {
-                    kTween.m_bKilled = true;
-                    Player.LogException("a tween", kEx);
+                    s_kTweens.Remove(kTween);
                 }
             }
-            s_kTweens.RemoveAll(t => t.m_bKilled);
         }
 
         internal static void Clear()
@@ -78,18 +46,10 @@ namespace DG.Tweening
         }
     }
 
-    public abstract class Tween
-    {
-        internal object m_kTarget;
-        internal bool m_bKilled;
-
-        internal abstract void Advance(float fDelta);
-        internal abstract void Complete();
-    }
-
     // a tween over up to three floats (alpha, a position, a scale)
-    public class Tweener : Tween
+    public class Tweener
     {
+        internal readonly object m_kTarget;
         private readonly Func<Vector3> m_kGetter;
         private readonly Action<Vector3> m_kSetter;
         private Vector3 m_kStart;
@@ -98,11 +58,9 @@ namespace DG.Tweening
         private float m_fDelay;
         private float m_fElapsed;
         private bool m_bStarted;
-        private bool m_bFrom;
         private Ease m_eEase = Ease.OutQuad;
         private float m_fAmplitude = 1.70158f;
         private float m_fPeriod = 0;
-        private bool m_bIndependentUpdate;
 
         internal Tweener(object kTarget, Func<Vector3> kGetter, Action<Vector3> kSetter, Vector3 kEnd, float fDuration)
         {
@@ -137,7 +95,6 @@ namespace DG.Tweening
         // from the given value back to the current one; jumps there now
         public Tweener From()
         {
-            m_bFrom = true;
             m_bStarted = true;
             m_kStart = m_kEnd;
             m_kEnd = m_kGetter();
@@ -145,19 +102,19 @@ namespace DG.Tweening
             return this;
         }
 
-        // no time scale here: kept only
         public Tweener SetUpdate(bool isIndependentUpdate)
         {
-            m_bIndependentUpdate = isIndependentUpdate;
+            // no time scale here
             return this;
         }
 
-        internal override void Advance(float fDelta)
+        // true when it has reached its end
+        internal bool Advance(float fDelta)
         {
             m_fElapsed += fDelta;
             if (m_fElapsed < m_fDelay)
             {
-                return;
+                return false;
             }
             if (!m_bStarted)
             {
@@ -167,20 +124,15 @@ namespace DG.Tweening
             float fTime = m_fElapsed - m_fDelay;
             if (fTime >= m_fDuration)
             {
-                Complete();
-                m_bKilled = true;
-                return;
+                m_kSetter(m_kEnd);
+                return true;
             }
             float f = Evaluate(m_eEase, fTime, m_fDuration, m_fAmplitude, m_fPeriod);
             m_kSetter(new Vector3(
                 m_kStart.x + (m_kEnd.x - m_kStart.x) * f,
                 m_kStart.y + (m_kEnd.y - m_kStart.y) * f,
                 m_kStart.z + (m_kEnd.z - m_kStart.z) * f));
-        }
-
-        internal override void Complete()
-        {
-            m_kSetter(m_kEnd);
+            return false;
         }
 
         // Penner's equations: 0 at the start, 1 at the end
@@ -190,8 +142,6 @@ namespace DG.Tweening
             float t = fTime / fDuration;
             switch (eEase)
             {
-                case Ease.Linear:
-                    return t;
                 case Ease.OutBack:
                     t -= 1;
                     return t * t * ((fAmplitude + 1) * t + fAmplitude) + 1;
@@ -201,10 +151,6 @@ namespace DG.Tweening
                         if (t <= 0)
                         {
                             return 0;
-                        }
-                        if (t >= 1)
-                        {
-                            return 1;
                         }
                         if (fPeriod == 0)
                         {
@@ -228,16 +174,16 @@ namespace DG.Tweening
                         return (float)(-(fAmplitude * Math.Pow(2, 10 * t) * Math.Sin((t * fDuration - s) * TWO_PI / fPeriod)));
                     }
                 default:
-                    return -t * (t - 2);    // OutQuad, DOTween's default
+                    return -t * (t - 2);    // OutQuad
             }
         }
     }
 
     public static class ShortcutExtensions
     {
-        public static int DOKill(this Component target, bool complete = false)
+        public static void DOKill(this Component target)
         {
-            return DOTween.Kill(target, complete);
+            DOTween.Kill(target);
         }
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
@@ -266,21 +212,21 @@ namespace DG.Tweening
                 new Vector3(0, endValue, 0), duration);
         }
 
-        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
+        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)
         {
             return new Tweener(target, () => new Vector3(target.anchoredPosition.x, target.anchoredPosition.y, 0),
                 v => target.anchoredPosition = new Vector2(v.x, v.y),
                 new Vector3(endValue.x, endValue.y, 0), duration);
         }
 
-        public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration)
         {
             return new Tweener(target, () => new Vector3(target.anchoredPosition.x, 0, 0),
                 v => target.anchoredPosition = new Vector2(v.x, target.anchoredPosition.y),
                 new Vector3(endValue, 0, 0), duration);
         }
 
-        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration)
         {
             return new Tweener(target, () => new Vector3(0, target.anchoredPosition.y, 0),
                 v => target.anchoredPosition = new Vector2(target.anchoredPosition.x, v.y),

@@ -24,29 +24,21 @@ namespace ThinkingAnalytics
             ALL,
         }
 
-        /// <summary>
-        /// Project token: app id, server address, mode and time zone
-        /// </summary>
+        // project token: app id, server address, mode and time zone
         public class Token
         {
             public string appid;
             public string serverUrl;
-            public TAMode mode;
-            public TATimeZone timeZone;
 
             public Token(string appId, string serverUrl, TAMode mode, TATimeZone timeZone)
             {
                 this.appid = appId;
                 this.serverUrl = serverUrl;
-                this.mode = mode;
-                this.timeZone = timeZone;
             }
         }
 
         protected static bool m_bEnableLog = false;
-        protected static Token m_kToken;
         protected static string m_kDistinctId;
-        protected static Dictionary<string, object> m_kSuperProperties = new Dictionary<string, object>();
 
         public static void EnableLog(bool bEnable)
         {
@@ -55,8 +47,7 @@ namespace ThinkingAnalytics
 
         public static void StartThinkingAnalytics(Token kToken)
         {
-            m_kToken = kToken;
-            _log("StartThinkingAnalytics appid=" + (kToken != null ? kToken.appid : "") + " server=" + (kToken != null ? kToken.serverUrl : ""));
+            _log("StartThinkingAnalytics appid=" + kToken.appid + " server=" + kToken.serverUrl);
         }
 
         public static void SetNetworkType(NetworkType eType)
@@ -77,24 +68,17 @@ namespace ThinkingAnalytics
 
         public static string GetDistinctId()
         {
-            return m_kDistinctId ?? GetDeviceId();
+            return m_kDistinctId;
         }
 
         public static void Track(string kEventName, Dictionary<string, object> kProperties)
         {
-            _log("Track " + kEventName + " " + _toJson(kProperties));
+            _log("Track " + kEventName + " " + JsonConvert.SerializeObject(kProperties));
         }
 
         public static void SetSuperProperties(Dictionary<string, object> kProperties)
         {
-            if (kProperties != null)
-            {
-                foreach (KeyValuePair<string, object> kPair in kProperties)
-                {
-                    m_kSuperProperties[kPair.Key] = kPair.Value;
-                }
-            }
-            _log("SetSuperProperties " + _toJson(kProperties));
+            _log("SetSuperProperties " + JsonConvert.SerializeObject(kProperties));
         }
 
         public static void TimeEvent(string kEventName)
@@ -104,17 +88,12 @@ namespace ThinkingAnalytics
 
         public static void UserSet(Dictionary<string, object> kProperties)
         {
-            _log("UserSet " + _toJson(kProperties));
+            _log("UserSet " + JsonConvert.SerializeObject(kProperties));
         }
 
         public static void Flush()
         {
             _log("Flush");
-        }
-
-        protected static string _toJson(Dictionary<string, object> kProperties)
-        {
-            return kProperties == null ? "{}" : JsonConvert.SerializeObject(kProperties);
         }
 
         protected static void _log(string kText)

@@ -8,84 +8,39 @@ namespace UnityEngine
 {
     public class Font : Object
     {
-        public Font()
-        {
-        }
-
-        public Font(string name)
-        {
-            this.name = name;
-        }
-    }
-
-    public class Texture : Object
-    {
-        public virtual int width
-        {
-            get { return 0; }
-        }
-
-        public virtual int height
-        {
-            get { return 0; }
-        }
     }
 
     // pixels bottom row first, as in Unity
-    public class Texture2D : Texture
+    public class Texture2D : Object
     {
-        private int m_iWidth;
-        private int m_iHeight;
         private Color[] m_kPixels;
 
         public Texture2D(int width, int height)
         {
-            m_iWidth = width;
-            m_iHeight = height;
+            this.width = width;
+            this.height = height;
             m_kPixels = new Color[width * height];
         }
 
-        public override int width
-        {
-            get { return m_iWidth; }
-        }
-
-        public override int height
-        {
-            get { return m_iHeight; }
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            x = Math.Max(0, Math.Min(m_iWidth - 1, x));
-            y = Math.Max(0, Math.Min(m_iHeight - 1, y));
-            return m_kPixels[y * m_iWidth + x];
-        }
+        public int width { get; private set; }
+        public int height { get; private set; }
 
         public void SetPixel(int x, int y, Color color)
         {
-            if (x < 0 || y < 0 || x >= m_iWidth || y >= m_iHeight)
-            {
-                return;
-            }
-            m_kPixels[y * m_iWidth + x] = color;
+            m_kPixels[y * width + x] = color;
         }
 
         // u, v in 0..1, texel centres at (i + 0.5) / size, edges clamped
         public Color GetPixelBilinear(float u, float v)
         {
-            if (m_iWidth == 0 || m_iHeight == 0)
-            {
-                return new Color(0, 0, 0, 0);
-            }
-            float fX = u * m_iWidth - 0.5f;
-            float fY = v * m_iHeight - 0.5f;
+            float fX = u * width - 0.5f;
+            float fY = v * height - 0.5f;
             int iX0 = (int)Math.Floor(fX);
             int iY0 = (int)Math.Floor(fY);
             float fTx = fX - iX0;
             float fTy = fY - iY0;
-            Color kBottom = Lerp(GetPixel(iX0, iY0), GetPixel(iX0 + 1, iY0), fTx);
-            Color kTop = Lerp(GetPixel(iX0, iY0 + 1), GetPixel(iX0 + 1, iY0 + 1), fTx);
+            Color kBottom = Lerp(Pixel(iX0, iY0), Pixel(iX0 + 1, iY0), fTx);
+            Color kTop = Lerp(Pixel(iX0, iY0 + 1), Pixel(iX0 + 1, iY0 + 1), fTx);
             return Lerp(kBottom, kTop, fTy);
         }
 
@@ -94,8 +49,8 @@ namespace UnityEngine
             // nothing to upload: the pixels are the texture
         }
 
-        // Unity's ImageConversion.LoadImage: PNG/JPG bytes replace size and pixels
-        public bool LoadImage(byte[] data)
+        // Unity's ImageConversion.LoadImage: PNG/JPG bytes replace size and pixels; false if no image
+        internal bool LoadImage(byte[] data)
         {
             ImageResult kImage;
             try
@@ -106,24 +61,27 @@ namespace UnityEngine
             {
                 return false;
             }
-            if (kImage == null)
-            {
-                return false;
-            }
-            m_iWidth = kImage.Width;
-            m_iHeight = kImage.Height;
-            m_kPixels = new Color[m_iWidth * m_iHeight];
+            width = kImage.Width;
+            height = kImage.Height;
+            m_kPixels = new Color[width * height];
             byte[] kData = kImage.Data;
-            for (int y = 0; y < m_iHeight; y++)
+            for (int y = 0; y < height; y++)
             {
-                int iSrcRow = (m_iHeight - 1 - y) * m_iWidth * 4;    // the file's rows run top down
-                for (int x = 0; x < m_iWidth; x++)
+                int iSrcRow = (height - 1 - y) * width * 4;    // the file's rows run top down
+                for (int x = 0; x < width; x++)
                 {
                     int i = iSrcRow + x * 4;
-                    m_kPixels[y * m_iWidth + x] = new Color(kData[i] / 255f, kData[i + 1] / 255f, kData[i + 2] / 255f, kData[i + 3] / 255f);
+                    m_kPixels[y * width + x] = new Color(kData[i] / 255f, kData[i + 1] / 255f, kData[i + 2] / 255f, kData[i + 3] / 255f);
                 }
             }
             return true;
+        }
+
+        private Color Pixel(int x, int y)
+        {
+            x = Math.Max(0, Math.Min(width - 1, x));
+            y = Math.Max(0, Math.Min(height - 1, y));
+            return m_kPixels[y * width + x];
         }
 
         private static Color Lerp(Color a, Color b, float t)
@@ -135,16 +93,11 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
+        // no drawing here: only the texture is kept
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            Sprite kSprite = new Sprite();
-            kSprite.texture = texture;
-            kSprite.rect = rect;
-            kSprite.pivot = pivot;
-            return kSprite;
+            return new Sprite { texture = texture };
         }
     }
 
@@ -156,12 +109,6 @@ namespace UnityEngine
 
     public class CanvasGroup : Behaviour
     {
-        private float m_fAlpha = 1.0f;
-
-        public float alpha
-        {
-            get { return m_fAlpha; }
-            set { m_fAlpha = value; }
-        }
+        public float alpha { get; set; } = 1.0f;
     }
 }

@@ -16,125 +16,40 @@ namespace UnityEngine
 
         public Transform transform
         {
-            get { return ReferenceEquals(m_kGameObject, null) ? null : m_kGameObject.m_kTransform; }
-        }
-
-        // a component shares its object's name
-        public override string name
-        {
-            get { return ReferenceEquals(m_kGameObject, null) ? base.name : m_kGameObject.name; }
-            set
-            {
-                if (ReferenceEquals(m_kGameObject, null))
-                {
-                    base.name = value;
-                }
-                else
-                {
-                    m_kGameObject.name = value;
-                }
-            }
+            get { return m_kGameObject.m_kTransform; }
         }
 
         public T GetComponent<T>()
         {
-            return ReferenceEquals(m_kGameObject, null) ? default(T) : m_kGameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return ReferenceEquals(m_kGameObject, null) ? null : m_kGameObject.GetComponent(type);
+            return m_kGameObject.GetComponent<T>();
         }
 
         public T[] GetComponentsInChildren<T>()
         {
-            return GetComponentsInChildren<T>(false);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            return ReferenceEquals(m_kGameObject, null) ? new T[0] : m_kGameObject.GetComponentsInChildren<T>(includeInactive);
+            return m_kGameObject.GetComponentsInChildren<T>();
         }
     }
 
     public class Behaviour : Component
     {
-        internal bool m_bEnabled = true;
-
-        // OnEnable / OnDisable follow, as in Unity
-        public bool enabled
-        {
-            get { return m_bEnabled; }
-            set
-            {
-                if (m_bEnabled == value)
-                {
-                    return;
-                }
-                m_bEnabled = value;
-                MonoBehaviour kMono = this as MonoBehaviour;
-                if (kMono != null)
-                {
-                    Player.RefreshLive(kMono);
-                }
-            }
-        }
-
-        public bool isActiveAndEnabled
-        {
-            get { return m_bEnabled && !ReferenceEquals(m_kGameObject, null) && m_kGameObject.activeInHierarchy; }
-        }
+        // kept only: the scripts toggle an Image's to redraw it, and nothing is drawn here
+        public bool enabled { get; set; } = true;
     }
 
     public class Transform : Component
     {
         internal Transform m_kParent;
         internal List<Transform> m_kChildren = new List<Transform>();
-        internal Vector3 m_kLocalScale = Vector3.one;
-        internal Vector3 m_kPosition;
 
-        public Vector3 localScale
-        {
-            get { return m_kLocalScale; }
-            set { m_kLocalScale = value; }
-        }
+        public Vector3 localScale { get; set; } = Vector3.one;
 
-        // kept as a plain value (no layout or world matrices here)
-        public Vector3 position
-        {
-            get { return m_kPosition; }
-            set { m_kPosition = value; }
-        }
-
-        public Transform parent
-        {
-            get { return m_kParent; }
-            set { SetParent(value); }
-        }
-
-        public int childCount
-        {
-            get { return m_kChildren.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return m_kChildren[index];
-        }
-
-        public void SetParent(Transform parent)
-        {
-            SetParent(parent, true);
-        }
+        // no layout here: everything sits at the origin
+        public Vector3 position { get; }
 
         // moving under another parent may activate/deactivate the subtree: messages follow
         public void SetParent(Transform parent, bool worldPositionStays)
         {
-            if (ReferenceEquals(parent, m_kParent))
-            {
-                return;
-            }
-            Player.ChangeHierarchy(m_kGameObject, () => { AttachTo(parent); });
+            Player.ChangeHierarchy(m_kGameObject, () => AttachTo(parent));
         }
 
         internal void AttachTo(Transform kParent)
@@ -149,32 +64,10 @@ namespace UnityEngine
                 kParent.m_kChildren.Add(this);
             }
         }
-
-        internal virtual void CopyValuesFrom(Transform kOther)
-        {
-            m_kLocalScale = kOther.m_kLocalScale;
-            m_kPosition = kOther.m_kPosition;
-        }
     }
 
     public sealed class RectTransform : Transform
     {
-        internal Vector2 m_kAnchoredPosition;
-
-        public Vector2 anchoredPosition
-        {
-            get { return m_kAnchoredPosition; }
-            set { m_kAnchoredPosition = value; }
-        }
-
-        internal override void CopyValuesFrom(Transform kOther)
-        {
-            base.CopyValuesFrom(kOther);
-            RectTransform kRect = kOther as RectTransform;
-            if (kRect != null)
-            {
-                m_kAnchoredPosition = kRect.m_kAnchoredPosition;
-            }
-        }
+        public Vector2 anchoredPosition { get; set; }
     }
 }

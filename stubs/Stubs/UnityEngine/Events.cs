@@ -13,11 +13,6 @@ namespace UnityEngine.Events
     {
         internal List<Delegate> m_kCalls = new List<Delegate>();
 
-        public void RemoveAllListeners()
-        {
-            m_kCalls.Clear();
-        }
-
         // each listener called; one that throws is logged and the others still run
         internal void InvokeAll(Action<Delegate> kCall)
         {
@@ -35,17 +30,11 @@ namespace UnityEngine.Events
         }
     }
 
-    [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call)
         {
             m_kCalls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            m_kCalls.Remove(call);
         }
 
         public void Invoke()
@@ -54,17 +43,11 @@ namespace UnityEngine.Events
         }
     }
 
-    [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call)
         {
             m_kCalls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            m_kCalls.Remove(call);
         }
 
         public void Invoke(T0 arg0)
@@ -78,46 +61,29 @@ namespace UnityEngine.EventSystems
 {
     public class PointerEventData
     {
-        public PointerEventData()
-        {
-        }
     }
 
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IPointerClickHandler : IEventSystemHandler
+    public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public interface IPointerDownHandler : IEventSystemHandler
-    {
-        void OnPointerDown(PointerEventData eventData);
-    }
-
-    public interface IPointerUpHandler : IEventSystemHandler
-    {
-        void OnPointerUp(PointerEventData eventData);
-    }
-
-    public interface IPointerEnterHandler : IEventSystemHandler
+    public interface IPointerEnterHandler
     {
         void OnPointerEnter(PointerEventData eventData);
     }
 
-    public interface IPointerExitHandler : IEventSystemHandler
+    public interface IPointerExitHandler
     {
         void OnPointerExit(PointerEventData eventData);
     }
 
-    public interface IBeginDragHandler : IEventSystemHandler
+    public interface IBeginDragHandler
     {
         void OnBeginDrag(PointerEventData eventData);
     }
 
-    public interface IDragHandler : IEventSystemHandler
+    public interface IDragHandler
     {
         void OnDrag(PointerEventData eventData);
     }

@@ -2,27 +2,25 @@
 // hierarchy holding components; its transform is always a RectTransform.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
     public sealed class GameObject : Object
     {
         internal bool m_bActiveSelf = true;
-        internal RectTransform m_kTransform;
+        internal RectTransform m_kTransform = new RectTransform();
         internal List<Component> m_kComponents = new List<Component>();
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
-        public GameObject(string name)
+        public GameObject(string name = "New Game Object")
         {
             this.name = name;
-            m_kTransform = new RectTransform();
             m_kTransform.m_kGameObject = this;
             m_kComponents.Add(m_kTransform);
             Player.Register(this);
         }
+
+        public string name { get; set; }
 
         public Transform transform
         {
@@ -57,11 +55,7 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
-            if (m_bActiveSelf == value)
-            {
-                return;
-            }
-            Player.ChangeHierarchy(this, () => { m_bActiveSelf = value; });
+            Player.ChangeHierarchy(this, () => m_bActiveSelf = value);
         }
 
         public T AddComponent<T>() where T : Component
@@ -69,13 +63,9 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        // a new component: Awake (then OnEnable) at once when the object is active and no scene loads
+        // Awake (then OnEnable) at once when the object is active and no scene loads
         public Component AddComponent(Type componentType)
         {
-            if (typeof(Transform).IsAssignableFrom(componentType))
-            {
-                return m_kTransform;
-            }
             Component kCom = AddComponentSilent(componentType);
             if (activeInHierarchy)
             {
@@ -86,15 +76,7 @@ namespace UnityEngine
 
         internal Component AddComponentSilent(Type componentType)
         {
-            Component kCom;
-            try
-            {
-                kCom = (Component)Activator.CreateInstance(componentType, true);
-            }
-            catch (MissingMethodException)
-            {
-                kCom = (Component)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(componentType);
-            }
+            Component kCom = (Component)Activator.CreateInstance(componentType, true);
             kCom.m_kGameObject = this;
             m_kComponents.Add(kCom);
             Player.Register(kCom);
@@ -103,55 +85,27 @@ namespace UnityEngine
 
         public T GetComponent<T>()
         {
-            return (T)(object)GetComponent(typeof(T));
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component kCom in m_kComponents)
-            {
-                if (!kCom.m_bDestroyed && type.IsInstanceOfType(kCom))
-                {
-                    return kCom;
-                }
-            }
-            return null;
+            return m_kComponents.OfType<T>().FirstOrDefault();
         }
 
         // the host looks components up by type name
         public T[] GetComponents<T>()
         {
-            return m_kComponents.FindAll(c => !c.m_bDestroyed && c is T).ConvertAll(c => (T)(object)c).ToArray();
+            return m_kComponents.OfType<T>().ToArray();
         }
 
+        // self included, active objects only, parents before children
         public T[] GetComponentsInChildren<T>()
         {
-            return GetComponentsInChildren<T>(false);
-        }
-
-        // self included, depth-first; inactive objects skipped unless asked
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
             List<GameObject> kObjects = new List<GameObject>();
-            CollectSubtree(kObjects, !includeInactive);
-            List<T> kResult = new List<T>();
-            foreach (GameObject kGo in kObjects)
-            {
-                foreach (Component kCom in kGo.m_kComponents)
-                {
-                    if (!kCom.m_bDestroyed && kCom is T)
-                    {
-                        kResult.Add((T)(object)kCom);
-                    }
-                }
-            }
-            return kResult.ToArray();
+            CollectSubtree(kObjects, true);
+            return kObjects.SelectMany(go => go.m_kComponents).OfType<T>().ToArray();
         }
 
         // self and descendants, depth-first (parents before children)
         internal void CollectSubtree(List<GameObject> kList, bool bActiveOnly)
         {
-            if (m_bDestroyed || (bActiveOnly && !activeInHierarchy))
+            if (bActiveOnly && !activeInHierarchy)
             {
                 return;
             }

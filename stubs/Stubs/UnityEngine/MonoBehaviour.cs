@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine (Unity's engine cannot run here): MonoBehaviour with coroutines and
 // Invoke by name; the yield instructions. Player.Step runs them once a frame.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -9,19 +8,14 @@ namespace UnityEngine
     {
         internal bool m_bAwoken;      // Awake was sent
         internal bool m_bStarted;     // Start was sent
-        internal bool m_bLive;        // OnEnable sent, no OnDisable since
+        internal bool m_bLive;        // awake and active: OnEnable sent, no OnDisable since
 
         // runs the routine to its first yield now, then once a frame
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            if (routine == null)
+            if (!m_kGameObject.activeInHierarchy)
             {
-                Debug.LogError("StartCoroutine: the routine is null");
-                return null;
-            }
-            if (ReferenceEquals(m_kGameObject, null) || m_bDestroyed || !m_kGameObject.activeInHierarchy)
-            {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + m_kGameObject.name + "' is inactive!");
                 return null;
             }
             return Player.StartCoroutine(this, routine);
@@ -30,21 +24,15 @@ namespace UnityEngine
         // stops the coroutine started with this very enumerator
         public void StopCoroutine(IEnumerator routine)
         {
-            Player.StopCoroutine(this, routine, null);
+            Player.StopCoroutine(this, routine);
         }
 
         public void StopCoroutine(Coroutine routine)
         {
-            if (routine == null)
+            if (routine != null)
             {
-                return;
+                routine.m_bDone = true;
             }
-            Player.StopCoroutine(this, null, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Player.StopCoroutines(this);
         }
 
         // calls the method of that name (any access level) after time seconds
@@ -57,23 +45,13 @@ namespace UnityEngine
         {
             Player.CancelInvokes(this, methodName);
         }
-
-        public void CancelInvoke()
-        {
-            Player.CancelInvokes(this, null);
-        }
-    }
-
-    public class YieldInstruction
-    {
     }
 
     // handle of a running coroutine
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour m_kOwner;
         internal IEnumerator m_kRoutine;
-        internal object m_kCurrent;        // what it last yielded
         internal double m_dWaitUntil;      // for WaitForSeconds
         internal int m_iStepFrame;         // frame it last stepped in
         internal bool m_bDone;
@@ -83,7 +61,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float m_fSeconds;
 

@@ -5,69 +5,25 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Runtime.Serialization;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
+#pragma warning disable CS0660, CS0661    // == only adds "destroyed is null"; Equals stays object's
     public class Object
     {
-        private static int s_iNextID = 0;
+        internal bool m_bDestroyed;     // gone: compares == null
 
-        internal int m_iInstanceID;
-        internal bool m_bDestroyed;         // gone: compares == null
-        internal bool m_bDestroyPending;    // Destroy() called, removed at the end of the frame
-        private string m_kName = "";
-
-        public Object()
-        {
-            m_iInstanceID = ++s_iNextID;
-        }
-
-        public virtual string name
-        {
-            get { return m_kName; }
-            set { m_kName = value; }
-        }
-
-        public int GetInstanceID()
-        {
-            return m_iInstanceID;
-        }
-
-        public override string ToString()
-        {
-            return name + " (" + GetType().FullName + ")";
-        }
-
-        public override bool Equals(object other)
-        {
-            Object kOther = other as Object;
-            if (other != null && kOther == null)
-            {
-                return false;
-            }
-            return this == kOther;
-        }
-
-        public override int GetHashCode()
-        {
-            return m_iInstanceID;
-        }
-
-        // a destroyed object is equal to null, as in Unity
-        internal static bool IsNull(Object o)
+        private static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o.m_bDestroyed;
         }
 
         public static bool operator ==(Object a, Object b)
         {
-            bool bNullA = IsNull(a);
-            bool bNullB = IsNull(b);
-            if (bNullA || bNullB)
+            if (IsNull(a) || IsNull(b))
             {
-                return bNullA && bNullB;
+                return IsNull(a) && IsNull(b);
             }
             return ReferenceEquals(a, b);
         }
@@ -82,19 +38,13 @@ namespace UnityEngine
             return !IsNull(o);
         }
 
-        // Destroy: marked now, removed at the end of the current (or next) frame
-        public static void Destroy(Object obj)
+        // the scripts destroy whole objects only; gone at the end of the frame
+        public static void Destroy(GameObject obj)
         {
-            if (IsNull(obj))
+            if (obj)
             {
-                return;
+                Player.Destroy(obj);
             }
-            Player.MarkDestroy(obj);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            Destroy(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -107,194 +57,89 @@ namespace UnityEngine
             return Instantiate(original, null);
         }
 
-        // clone, then parent it (local values kept, as Unity's Instantiate(original, parent))
+        // clones the original's whole object (children and components), parented to parent
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            if (IsNull(original))
-            {
-                throw new ArgumentException("The Object you want to instantiate is null.");
-            }
-            GameObject kGoOriginal = original as GameObject;
-            Component kComOriginal = original as Component;
-            if (kComOriginal != null)
-            {
-                kGoOriginal = kComOriginal.gameObject;
-            }
-            if (kGoOriginal == null)
-            {
-                // an asset (texture, sprite, font ...): a shallow copy
-                Object kCopy = (Object)original.MemberwiseClone();
-                kCopy.m_iInstanceID = ++s_iNextID;
-                kCopy.m_bDestroyPending = false;
-                return (T)kCopy;
-            }
-
-            Dictionary<object, object> kMap = new Dictionary<object, object>(ReferenceComparer.Instance);
-            GameObject kGoClone = CloneHierarchy(kGoOriginal, parent, kMap);
-            return (T)kMap[original];
-        }
-
-        // the whole hierarchy: objects, transforms, components; fields copied with references remapped
-        private static GameObject CloneHierarchy(GameObject kRoot, Transform kParent, Dictionary<object, object> kMap)
-        {
+            GameObject kRoot = original as GameObject ?? ((Component)(Object)original).gameObject;
             List<GameObject> kOriginals = new List<GameObject>();
             kRoot.CollectSubtree(kOriginals, false);
 
             // objects and transforms first, so every reference can be remapped
-            List<KeyValuePair<Component, Component>> kComPairs = new List<KeyValuePair<Component, Component>>();
+            Dictionary<Object, Object> kMap = new Dictionary<Object, Object>();
             foreach (GameObject kGo in kOriginals)
             {
                 GameObject kClone = new GameObject(kGo == kRoot ? kGo.name + "(Clone)" : kGo.name);
                 kClone.m_bActiveSelf = kGo.m_bActiveSelf;
-                kClone.m_kTransform.CopyValuesFrom(kGo.m_kTransform);
-                if (kGo != kRoot)
-                {
-                    GameObject kParentClone = (GameObject)kMap[kGo.m_kTransform.m_kParent.gameObject];
-                    kClone.m_kTransform.AttachTo(kParentClone.m_kTransform);
-                }
+                kClone.m_kTransform.localScale = kGo.m_kTransform.localScale;
+                kClone.m_kTransform.anchoredPosition = kGo.m_kTransform.anchoredPosition;
+                kClone.m_kTransform.AttachTo(kGo == kRoot ? parent : (Transform)kMap[kGo.m_kTransform.m_kParent]);
                 kMap[kGo] = kClone;
                 kMap[kGo.m_kTransform] = kClone.m_kTransform;
             }
+            List<Component> kComponents = new List<Component>();
+            foreach (GameObject kGo in kOriginals)
+            {
+                foreach (Component kCom in kGo.m_kComponents)
+                {
+                    if (!(kCom is Transform))
+                    {
+                        kMap[kCom] = ((GameObject)kMap[kGo]).AddComponentSilent(kCom.GetType());
+                        kComponents.Add(kCom);
+                    }
+                }
+            }
+            foreach (Component kCom in kComponents)
+            {
+                CopyFields(kCom, kMap[kCom], kMap);
+            }
+
+            // Awake / OnEnable on what is active, unless a scene is loading
             foreach (GameObject kGo in kOriginals)
             {
                 GameObject kClone = (GameObject)kMap[kGo];
-                foreach (Component kCom in kGo.m_kComponents)
-                {
-                    if (kCom is Transform || kCom.m_bDestroyed)
-                    {
-                        continue;
-                    }
-                    Component kComClone = kClone.AddComponentSilent(kCom.GetType());
-                    kMap[kCom] = kComClone;
-                    kComPairs.Add(new KeyValuePair<Component, Component>(kCom, kComClone));
-                }
-            }
-            foreach (KeyValuePair<Component, Component> kPair in kComPairs)
-            {
-                CopyFields(kPair.Key, kPair.Value, kMap, true);
-                Behaviour kBehaviour = kPair.Value as Behaviour;
-                if (kBehaviour != null)
-                {
-                    kBehaviour.m_bEnabled = ((Behaviour)kPair.Key).m_bEnabled;
-                }
-            }
-
-            GameObject kRootClone = (GameObject)kMap[kRoot];
-            if (!ReferenceEquals(kParent, null))
-            {
-                kRootClone.m_kTransform.AttachTo(kParent);
-            }
-            // Awake / OnEnable on what is active, unless a scene is loading
-            List<GameObject> kClones = new List<GameObject>();
-            kRootClone.CollectSubtree(kClones, false);
-            foreach (GameObject kClone in kClones)
-            {
                 if (kClone.activeInHierarchy)
                 {
                     Player.OnActivated(kClone);
                 }
             }
-            return kRootClone;
+            return (T)kMap[original];
         }
 
-        // the engine's own bookkeeping is not copied, everything declared below it is
-        private static bool IsEngineBase(Type t)
+        // the script's fields (not the engine's bookkeeping in Behaviour and below): references into
+        // the original remapped to the clone, List<T> copied, events made new and empty
+        private static void CopyFields(Object kFrom, Object kTo, Dictionary<Object, Object> kMap)
         {
-            return t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour)
-                || t == typeof(MonoBehaviour) || t == typeof(object);
-        }
-
-        private static void CopyFields(object kFrom, object kTo, Dictionary<object, object> kMap, bool bComponent)
-        {
-            for (Type t = kFrom.GetType(); t != null; t = t.BaseType)
+            for (Type t = kFrom.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour); t = t.BaseType)
             {
-                if (bComponent && IsEngineBase(t))
-                {
-                    break;
-                }
-                FieldInfo[] kFields = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                foreach (FieldInfo kField in kFields)
+                foreach (FieldInfo kField in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     kField.SetValue(kTo, CloneValue(kField.GetValue(kFrom), kMap));
                 }
             }
         }
 
-        // engine objects remapped into the clone, events made new and empty, lists and
-        // [Serializable] classes of the project copied (with their elements remapped)
-        private static object CloneValue(object v, Dictionary<object, object> kMap)
+        private static object CloneValue(object v, Dictionary<Object, Object> kMap)
         {
-            if (ReferenceEquals(v, null))
+            Object kObject = v as Object;
+            if (!ReferenceEquals(kObject, null))
             {
-                return null;
+                Object kMapped;
+                return kMap.TryGetValue(kObject, out kMapped) ? kMapped : v;
             }
-            Object kUnityObject = v as Object;
-            if (!ReferenceEquals(kUnityObject, null))
-            {
-                object kMapped;
-                return kMap.TryGetValue(v, out kMapped) ? kMapped : v;
-            }
-            if (v is UnityEngine.Events.UnityEventBase)
+            if (v is UnityEventBase)
             {
                 return Activator.CreateInstance(v.GetType(), true);
             }
-            Type t = v.GetType();
-            if (t.IsValueType || v is string || v is Delegate)
+            if (v != null && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
             {
-                return v;
-            }
-            object kDone;
-            if (kMap.TryGetValue(v, out kDone))
-            {
-                return kDone;
-            }
-            if (t.IsArray)
-            {
-                Array kSrc = (Array)v;
-                Array kDst = Array.CreateInstance(t.GetElementType(), kSrc.Length);
-                kMap[v] = kDst;
-                for (int i = 0; i < kSrc.Length; i++)
+                IList kCopy = (IList)Activator.CreateInstance(v.GetType());
+                foreach (object kItem in (IList)v)
                 {
-                    kDst.SetValue(CloneValue(kSrc.GetValue(i), kMap), i);
+                    kCopy.Add(CloneValue(kItem, kMap));
                 }
-                return kDst;
-            }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                IList kSrc = (IList)v;
-                IList kDst = (IList)Activator.CreateInstance(t);
-                kMap[v] = kDst;
-                foreach (object kItem in kSrc)
-                {
-                    kDst.Add(CloneValue(kItem, kMap));
-                }
-                return kDst;
-            }
-            if (t.IsSerializable && t.Assembly != typeof(object).Assembly
-                && (t.Namespace == null || !t.Namespace.StartsWith("System")))
-            {
-                object kCopy = FormatterServices.GetUninitializedObject(t);
-                kMap[v] = kCopy;
-                CopyFields(v, kCopy, kMap, false);
                 return kCopy;
             }
             return v;
-        }
-
-        // maps by reference (the project's classes may override Equals)
-        private class ReferenceComparer : IEqualityComparer<object>
-        {
-            public static readonly ReferenceComparer Instance = new ReferenceComparer();
-
-            public new bool Equals(object a, object b)
-            {
-                return ReferenceEquals(a, b);
-            }
-
-            public int GetHashCode(object o)
-            {
-                return RuntimeHelpers.GetHashCode(o);
-            }
         }
     }
 }

@@ -13,20 +13,19 @@ namespace UnityEngine
 {
     public static class Player
     {
-        private const double TIME_EPSILON = 1e-6;
+        private const double TIME_EPSILON = 1e-6;   // float frame times add up to a bit less
 
-        internal static bool s_bLoading;
+        private static bool s_bLoading;
         internal static bool s_bQuit;
         internal static double s_dTime;
-        internal static float s_fDeltaTime;
-        internal static int s_iFrame;
+        private static int s_iFrame;
 
         private static List<GameObject> s_kObjects = new List<GameObject>();
         private static List<Component> s_kComponents = new List<Component>();
         private static List<Coroutine> s_kCoroutines = new List<Coroutine>();
         private static List<InvokeEntry> s_kInvokes = new List<InvokeEntry>();
-        private static List<Object> s_kPendingDestroy = new List<Object>();
-        private static Dictionary<Type, Dictionary<string, MethodInfo>> s_kMethodCache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
+        private static List<GameObject> s_kPendingDestroy = new List<GameObject>();
+        private static Dictionary<(Type, string), MethodInfo> s_kMethods = new Dictionary<(Type, string), MethodInfo>();
 
         private class InvokeEntry
         {
@@ -49,13 +48,12 @@ namespace UnityEngine
             foreach (Component kCom in s_kComponents.ToArray())
             {
                 MonoBehaviour kMono = kCom as MonoBehaviour;
-                if (kMono == null || kMono.m_bDestroyed || kMono.m_bAwoken || !kMono.m_kGameObject.activeInHierarchy)
+                if (kMono != null && !kMono.m_bAwoken && kMono.m_kGameObject.activeInHierarchy)
                 {
-                    continue;
+                    kMono.m_bAwoken = true;
+                    SendMessage(kMono, "Awake");
+                    RefreshLive(kMono);
                 }
-                kMono.m_bAwoken = true;
-                SendMessage(kMono, "Awake");
-                RefreshLive(kMono);
             }
         }
 
@@ -65,12 +63,11 @@ namespace UnityEngine
             float fDelta = FrameInterval();
             s_iFrame++;
             s_dTime += fDelta;
-            s_fDeltaTime = fDelta;
 
             foreach (Component kCom in s_kComponents.ToArray())
             {
                 MonoBehaviour kMono = kCom as MonoBehaviour;
-                if (kMono != null && kMono.m_bAwoken && !kMono.m_bStarted && IsRunning(kMono))
+                if (kMono != null && kMono.m_bLive && !kMono.m_bStarted)
                 {
                     kMono.m_bStarted = true;
                     SendMessage(kMono, "Start");
@@ -79,7 +76,7 @@ namespace UnityEngine
             foreach (Component kCom in s_kComponents.ToArray())
             {
                 MonoBehaviour kMono = kCom as MonoBehaviour;
-                if (kMono != null && kMono.m_bStarted && IsRunning(kMono))
+                if (kMono != null && kMono.m_bLive && kMono.m_bStarted)
                 {
                     SendMessage(kMono, "Update");
                 }
@@ -93,30 +90,19 @@ namespace UnityEngine
         // frames paced at Application.targetFrameRate until Quit or kBeforeFrame returns false
         public static void Run(Func<bool> kBeforeFrame = null)
         {
-            Stopwatch kClock = Stopwatch.StartNew();
-            double dNextFrame = 0;
+            Stopwatch kClock = new Stopwatch();
             while (!s_bQuit)
             {
-                if (kBeforeFrame != null && !kBeforeFrame())
-                {
-                    break;
-                }
-                if (s_bQuit)
+                kClock.Restart();
+                if ((kBeforeFrame != null && !kBeforeFrame()) || s_bQuit)
                 {
                     break;
                 }
                 Step();
-
-                dNextFrame += FrameInterval();
-                double dWait = dNextFrame - kClock.Elapsed.TotalSeconds;
-                if (dWait > 0)
+                int iWait = (int)((FrameInterval() - kClock.Elapsed.TotalSeconds) * 1000);
+                if (iWait > 0)
                 {
-                    Thread.Sleep((int)(dWait * 1000));
-                }
-                else if (dWait < -0.25)
-                {
-                    // far behind: do not try to catch up
-                    dNextFrame = kClock.Elapsed.TotalSeconds;
+                    Thread.Sleep(iWait);
                 }
             }
         }
@@ -127,7 +113,7 @@ namespace UnityEngine
             get { return s_bQuit; }
         }
 
-        // forget every object, time and frame 0, quit flag off, tweens cleared, settings to defaults
+        // forget every object, time and frame 0, quit flag off, tweens cleared, frame rate to default
         public static void Reset()
         {
             s_kObjects.Clear();
@@ -138,34 +124,20 @@ namespace UnityEngine
             s_bLoading = false;
             s_bQuit = false;
             s_dTime = 0;
-            s_fDeltaTime = 0;
             s_iFrame = 0;
             DG.Tweening.DOTween.Clear();
-            Application.ResetSettings();
-            Screen.ResetSettings();
-            Input.mousePosition = Vector3.zero;
+            Application.targetFrameRate = -1;
         }
 
         // live objects in creation order
         public static IEnumerable<GameObject> Objects
         {
-            get
-            {
-                List<GameObject> kLive = new List<GameObject>();
-                foreach (GameObject kGo in s_kObjects)
-                {
-                    if (!kGo.m_bDestroyed)
-                    {
-                        kLive.Add(kGo);
-                    }
-                }
-                return kLive;
-            }
+            get { return s_kObjects.ToArray(); }
         }
         #endregion
 
         #region objects and messages
-        internal static float FrameInterval()
+        private static float FrameInterval()
         {
             int iRate = Application.targetFrameRate;
             return iRate <= 0 ? 1.0f / 60.0f : 1.0f / iRate;
@@ -181,54 +153,37 @@ namespace UnityEngine
             s_kComponents.Add(kCom);
         }
 
-        private static bool IsRunning(MonoBehaviour kMono)
-        {
-            return !kMono.m_bDestroyed && kMono.m_bEnabled && kMono.m_kGameObject.activeInHierarchy;
-        }
-
         // a message method: by name, no parameters, any access level, walking base classes
-        internal static MethodInfo FindMethod(Type kType, string kName)
+        private static MethodInfo FindMethod(Type kType, string kName)
         {
-            Dictionary<string, MethodInfo> kByName;
-            if (!s_kMethodCache.TryGetValue(kType, out kByName))
-            {
-                kByName = new Dictionary<string, MethodInfo>();
-                s_kMethodCache[kType] = kByName;
-            }
             MethodInfo kMethod;
-            if (kByName.TryGetValue(kName, out kMethod))
+            if (!s_kMethods.TryGetValue((kType, kName), out kMethod))
             {
-                return kMethod;
+                for (Type t = kType; t != null && kMethod == null; t = t.BaseType)
+                {
+                    kMethod = t.GetMethod(kName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
+                        null, Type.EmptyTypes, null);
+                }
+                s_kMethods[(kType, kName)] = kMethod;
             }
-            for (Type t = kType; t != null && kMethod == null; t = t.BaseType)
-            {
-                kMethod = t.GetMethod(kName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
-                    null, Type.EmptyTypes, null);
-            }
-            kByName[kName] = kMethod;
             return kMethod;
         }
 
-        // calls the message if the script has it; an exception is logged and the frame goes on
-        internal static void SendMessage(MonoBehaviour kMono, string kName)
+        // calls the method if the script has it; an exception is logged and the frame goes on
+        private static void SendMessage(MonoBehaviour kMono, string kName)
         {
             MethodInfo kMethod = FindMethod(kMono.GetType(), kName);
             if (kMethod == null)
             {
                 return;
             }
-            CallMethod(kMono, kMethod, kName);
-        }
-
-        private static void CallMethod(MonoBehaviour kMono, MethodInfo kMethod, string kWhat)
-        {
             try
             {
                 kMethod.Invoke(kMono, null);
             }
             catch (TargetInvocationException kEx)
             {
-                LogException(kWhat + " of " + kMono.GetType().Name + " on '" + kMono.name + "'", kEx.InnerException ?? kEx);
+                LogException(kName + " of " + kMono.GetType().Name, kEx.InnerException);
             }
         }
 
@@ -242,11 +197,7 @@ namespace UnityEngine
         {
             List<GameObject> kSubtree = new List<GameObject>();
             kRoot.CollectSubtree(kSubtree, false);
-            bool[] kBefore = new bool[kSubtree.Count];
-            for (int i = 0; i < kSubtree.Count; i++)
-            {
-                kBefore[i] = kSubtree[i].activeInHierarchy;
-            }
+            bool[] kBefore = kSubtree.ConvertAll(go => go.activeInHierarchy).ToArray();
             kChange();
             for (int i = 0; i < kSubtree.Count; i++)
             {
@@ -272,13 +223,9 @@ namespace UnityEngine
             foreach (Component kCom in kGo.m_kComponents.ToArray())
             {
                 MonoBehaviour kMono = kCom as MonoBehaviour;
-                if (kMono == null || kMono.m_bDestroyed)
+                if (kMono == null)
                 {
                     continue;
-                }
-                if (!kGo.activeInHierarchy)
-                {
-                    return;
                 }
                 if (!kMono.m_bAwoken)
                 {
@@ -290,100 +237,64 @@ namespace UnityEngine
         }
 
         // kGo went inactive: OnDisable, its coroutines and invokes stop
-        internal static void OnDeactivated(GameObject kGo)
+        private static void OnDeactivated(GameObject kGo)
         {
             foreach (Component kCom in kGo.m_kComponents.ToArray())
             {
                 MonoBehaviour kMono = kCom as MonoBehaviour;
-                if (kMono == null)
+                if (kMono != null)
                 {
-                    continue;
+                    RefreshLive(kMono);
+                    StopCoroutines(kMono);
+                    CancelInvokes(kMono, null);
                 }
-                RefreshLive(kMono);
-                StopCoroutines(kMono);
-                CancelInvokes(kMono, null);
             }
         }
 
-        // OnEnable / OnDisable when "awake, enabled and active" changes
-        internal static void RefreshLive(MonoBehaviour kMono)
+        // OnEnable / OnDisable when "awake and active" changes
+        private static void RefreshLive(MonoBehaviour kMono)
         {
-            bool bLive = kMono.m_bAwoken && !kMono.m_bDestroyed && kMono.m_bEnabled
-                && !ReferenceEquals(kMono.m_kGameObject, null) && kMono.m_kGameObject.activeInHierarchy;
-            if (bLive == kMono.m_bLive)
+            bool bLive = kMono.m_bAwoken && !kMono.m_bDestroyed && kMono.m_kGameObject.activeInHierarchy;
+            if (bLive != kMono.m_bLive)
             {
-                return;
+                kMono.m_bLive = bLive;
+                SendMessage(kMono, bLive ? "OnEnable" : "OnDisable");
             }
-            kMono.m_bLive = bLive;
-            SendMessage(kMono, bLive ? "OnEnable" : "OnDisable");
         }
 
-        internal static void MarkDestroy(Object kObj)
+        internal static void Destroy(GameObject kGo)
         {
-            if (kObj.m_bDestroyPending)
-            {
-                return;
-            }
-            kObj.m_bDestroyPending = true;
-            s_kPendingDestroy.Add(kObj);
+            s_kPendingDestroy.Add(kGo);
         }
 
         // end of frame: OnDisable, OnDestroy, then the objects are gone (== null)
         private static void ApplyDestroy()
         {
-            while (s_kPendingDestroy.Count > 0)
+            GameObject[] kPending = s_kPendingDestroy.ToArray();
+            s_kPendingDestroy.Clear();
+            foreach (GameObject kGo in kPending)
             {
-                Object[] kPending = s_kPendingDestroy.ToArray();
-                s_kPendingDestroy.Clear();
-                foreach (Object kObj in kPending)
+                if (kGo.m_bDestroyed)
                 {
-                    if (kObj.m_bDestroyed)
-                    {
-                        continue;
-                    }
-                    GameObject kGo = kObj as GameObject;
-                    Component kCom = kObj as Component;
-                    if (kGo != null)
-                    {
-                        List<GameObject> kSubtree = new List<GameObject>();
-                        kGo.CollectSubtree(kSubtree, false);
-                        foreach (GameObject kEach in kSubtree)
-                        {
-                            foreach (Component kEachCom in kEach.m_kComponents.ToArray())
-                            {
-                                DestroyComponent(kEachCom, false);
-                            }
-                        }
-                        kGo.m_kTransform.AttachTo(null);
-                        foreach (GameObject kEach in kSubtree)
-                        {
-                            kEach.m_bDestroyed = true;
-                            s_kObjects.Remove(kEach);
-                        }
-                    }
-                    else if (kCom is Transform)
-                    {
-                        Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-                        kCom.m_bDestroyPending = false;
-                    }
-                    else if (kCom != null)
-                    {
-                        DestroyComponent(kCom, true);
-                    }
-                    else
-                    {
-                        kObj.m_bDestroyed = true;
-                    }
+                    continue;
+                }
+                List<GameObject> kSubtree = new List<GameObject>();
+                kGo.CollectSubtree(kSubtree, false);
+                foreach (GameObject kEach in kSubtree)
+                {
+                    kEach.m_kComponents.ForEach(DestroyComponent);
+                }
+                kGo.m_kTransform.AttachTo(null);
+                foreach (GameObject kEach in kSubtree)
+                {
+                    kEach.m_bDestroyed = true;
+                    s_kObjects.Remove(kEach);
                 }
             }
         }
 
-        private static void DestroyComponent(Component kCom, bool bDetach)
+        private static void DestroyComponent(Component kCom)
         {
-            if (kCom.m_bDestroyed)
-            {
-                return;
-            }
             MonoBehaviour kMono = kCom as MonoBehaviour;
             if (kMono != null)
             {
@@ -401,10 +312,6 @@ namespace UnityEngine
             }
             kCom.m_bDestroyed = true;
             s_kComponents.Remove(kCom);
-            if (bDetach)
-            {
-                kCom.m_kGameObject.m_kComponents.Remove(kCom);
-            }
         }
         #endregion
 
@@ -417,10 +324,6 @@ namespace UnityEngine
             kCoroutine.m_iStepFrame = s_iFrame;
             s_kCoroutines.Add(kCoroutine);
             AdvanceCoroutine(kCoroutine);
-            if (kCoroutine.m_bDone)
-            {
-                s_kCoroutines.Remove(kCoroutine);
-            }
             return kCoroutine;
         }
 
@@ -428,13 +331,8 @@ namespace UnityEngine
         {
             try
             {
-                if (!kCoroutine.m_kRoutine.MoveNext())
-                {
-                    kCoroutine.m_bDone = true;
-                    return;
-                }
-                kCoroutine.m_kCurrent = kCoroutine.m_kRoutine.Current;
-                WaitForSeconds kWait = kCoroutine.m_kCurrent as WaitForSeconds;
+                kCoroutine.m_bDone = !kCoroutine.m_kRoutine.MoveNext();
+                WaitForSeconds kWait = kCoroutine.m_bDone ? null : kCoroutine.m_kRoutine.Current as WaitForSeconds;
                 if (kWait != null)
                 {
                     kCoroutine.m_dWaitUntil = s_dTime + kWait.m_fSeconds;
@@ -443,63 +341,47 @@ namespace UnityEngine
             catch (Exception kEx)
             {
                 kCoroutine.m_bDone = true;
-                LogException("coroutine of " + kCoroutine.m_kOwner.GetType().Name + " on '" + kCoroutine.m_kOwner.name + "'", kEx);
+                LogException("a coroutine of " + kCoroutine.m_kOwner.GetType().Name, kEx);
             }
         }
 
         // null: next frame; WaitForSeconds: its time passed; WWW: done; anything else: next frame
         private static bool IsReady(Coroutine kCoroutine)
         {
-            object kCurrent = kCoroutine.m_kCurrent;
+            object kCurrent = kCoroutine.m_kRoutine.Current;
             if (kCurrent is WaitForSeconds)
             {
                 return s_dTime + TIME_EPSILON >= kCoroutine.m_dWaitUntil;
             }
             WWW kWWW = kCurrent as WWW;
-            if (kWWW != null)
-            {
-                return kWWW.isDone;
-            }
-            return true;
+            return kWWW == null || kWWW.isDone;
         }
 
         private static void RunCoroutines()
         {
             foreach (Coroutine kCoroutine in s_kCoroutines.ToArray())
             {
-                if (kCoroutine.m_bDone || kCoroutine.m_iStepFrame == s_iFrame)
+                if (!kCoroutine.m_bDone && kCoroutine.m_iStepFrame != s_iFrame && IsReady(kCoroutine))
                 {
-                    continue;
+                    kCoroutine.m_iStepFrame = s_iFrame;
+                    AdvanceCoroutine(kCoroutine);
                 }
-                MonoBehaviour kOwner = kCoroutine.m_kOwner;
-                if (kOwner.m_bDestroyed || !kOwner.m_kGameObject.activeInHierarchy)
-                {
-                    kCoroutine.m_bDone = true;
-                    continue;
-                }
-                if (!IsReady(kCoroutine))
-                {
-                    continue;
-                }
-                kCoroutine.m_iStepFrame = s_iFrame;
-                AdvanceCoroutine(kCoroutine);
             }
             s_kCoroutines.RemoveAll(c => c.m_bDone);
         }
 
-        internal static void StopCoroutine(MonoBehaviour kOwner, IEnumerator kRoutine, Coroutine kHandle)
+        internal static void StopCoroutine(MonoBehaviour kOwner, IEnumerator kRoutine)
         {
             foreach (Coroutine kCoroutine in s_kCoroutines)
             {
-                if (kHandle != null ? ReferenceEquals(kCoroutine, kHandle)
-                    : (ReferenceEquals(kCoroutine.m_kOwner, kOwner) && ReferenceEquals(kCoroutine.m_kRoutine, kRoutine)))
+                if (ReferenceEquals(kCoroutine.m_kOwner, kOwner) && ReferenceEquals(kCoroutine.m_kRoutine, kRoutine))
                 {
                     kCoroutine.m_bDone = true;
                 }
             }
         }
 
-        internal static void StopCoroutines(MonoBehaviour kOwner)
+        private static void StopCoroutines(MonoBehaviour kOwner)
         {
             foreach (Coroutine kCoroutine in s_kCoroutines)
             {
@@ -514,11 +396,7 @@ namespace UnityEngine
         #region invoke
         internal static void AddInvoke(MonoBehaviour kOwner, string kMethodName, float fDelay)
         {
-            InvokeEntry kEntry = new InvokeEntry();
-            kEntry.m_kOwner = kOwner;
-            kEntry.m_kMethodName = kMethodName;
-            kEntry.m_dDueTime = s_dTime + fDelay;
-            s_kInvokes.Add(kEntry);
+            s_kInvokes.Add(new InvokeEntry { m_kOwner = kOwner, m_kMethodName = kMethodName, m_dDueTime = s_dTime + fDelay });
         }
 
         // kMethodName null: every invoke of kOwner
@@ -531,27 +409,12 @@ namespace UnityEngine
         {
             foreach (InvokeEntry kEntry in s_kInvokes.ToArray())
             {
-                if (!s_kInvokes.Contains(kEntry))
-                {
-                    continue;   // cancelled by an earlier one
-                }
-                if (kEntry.m_kOwner.m_bDestroyed)
+                // not cancelled by an earlier one, and due
+                if (s_kInvokes.Contains(kEntry) && s_dTime + TIME_EPSILON >= kEntry.m_dDueTime)
                 {
                     s_kInvokes.Remove(kEntry);
-                    continue;
+                    SendMessage(kEntry.m_kOwner, kEntry.m_kMethodName);
                 }
-                if (s_dTime + TIME_EPSILON < kEntry.m_dDueTime)
-                {
-                    continue;
-                }
-                s_kInvokes.Remove(kEntry);
-                MethodInfo kMethod = FindMethod(kEntry.m_kOwner.GetType(), kEntry.m_kMethodName);
-                if (kMethod == null)
-                {
-                    Debug.LogError("Trying to Invoke method: " + kEntry.m_kOwner.GetType().Name + "." + kEntry.m_kMethodName + " couldn't be called.");
-                    continue;
-                }
-                CallMethod(kEntry.m_kOwner, kMethod, "Invoke(" + kEntry.m_kMethodName + ")");
             }
         }
         #endregion

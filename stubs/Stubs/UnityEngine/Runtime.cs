@@ -17,16 +17,6 @@ namespace UnityEngine
         {
             get { return (float)Player.s_dTime; }
         }
-
-        public static float deltaTime
-        {
-            get { return Player.s_fDeltaTime; }
-        }
-
-        public static int frameCount
-        {
-            get { return Player.s_iFrame; }
-        }
     }
 
     public static class Application
@@ -61,54 +51,23 @@ namespace UnityEngine
             lastOpenedURL = url;
             Debug.Log("Application.OpenURL: " + url);
         }
-
-        internal static void ResetSettings()
-        {
-            targetFrameRate = -1;
-            runInBackground = false;
-            lastOpenedURL = null;
-        }
     }
 
     public static class Screen
     {
-        private static int s_iWidth = 1280;
-        private static int s_iHeight = 720;
-        private static bool s_bFullScreen;
-
-        public static int width
-        {
-            get { return s_iWidth; }
-        }
-
-        public static int height
-        {
-            get { return s_iHeight; }
-        }
-
-        public static bool fullScreen
-        {
-            get { return s_bFullScreen; }
-        }
+        public static int width { get; private set; } = 1280;
+        public static int height { get; private set; } = 720;
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
-            s_iWidth = width;
-            s_iHeight = height;
-            s_bFullScreen = fullscreen;
-        }
-
-        internal static void ResetSettings()
-        {
-            s_iWidth = 1280;
-            s_iHeight = 720;
-            s_bFullScreen = false;
+            Screen.width = width;
+            Screen.height = height;
         }
     }
 
     public class Display
     {
-        public static Display[] displays = new Display[] { new Display() };
+        public static Display[] displays = { new Display() };
 
         public void Activate()
         {
@@ -123,11 +82,6 @@ namespace UnityEngine
             Console.Out.WriteLine("[Log] " + message);
         }
 
-        public static void LogWarning(object message)
-        {
-            Console.Out.WriteLine("[Warning] " + message);
-        }
-
         public static void LogError(object message)
         {
             Console.Out.WriteLine("[Error] " + message);
@@ -136,18 +90,16 @@ namespace UnityEngine
 
     public static class Input
     {
-        // set by the host (there is no mouse here)
-        public static Vector3 mousePosition { get; set; }
+        // no mouse here
+        public static Vector3 mousePosition { get; }
     }
 
     public static class Resources
     {
-        // no asset files here: a blank placeholder of the asked type, named by the path
+        // no asset files here: a blank placeholder of the asked type
         public static T Load<T>(string path) where T : Object
         {
-            T kAsset = (T)Activator.CreateInstance(typeof(T), true);
-            kAsset.name = path;
-            return kAsset;
+            return (T)Activator.CreateInstance(typeof(T));
         }
     }
 }

@@ -10,19 +10,11 @@ namespace UnityEngine.UI
 {
     public class Graphic : MonoBehaviour
     {
-        private Color m_kColor = Color.white;
-        private Color m_kCrossFadeColor = Color.white;
+        public Color color { get; set; } = Color.white;
 
-        public virtual Color color
+        public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
         {
-            get { return m_kColor; }
-            set { m_kColor = value; }
-        }
-
-        // Unity tints the renderer, not color: only kept here
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-        {
-            m_kCrossFadeColor = targetColor;
+            // Unity tints the drawn graphic; nothing is drawn here
         }
     }
 
@@ -30,7 +22,7 @@ namespace UnityEngine.UI
     {
         private string m_kText = "";
 
-        public virtual string text
+        public string text
         {
             get { return m_kText; }
             set { m_kText = value ?? ""; }
@@ -42,14 +34,13 @@ namespace UnityEngine.UI
         public Sprite sprite { get; set; }
     }
 
-    public class Selectable : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+    public class Selectable : MonoBehaviour
     {
         public enum SelectionState
         {
             Normal,
             Highlighted,
             Pressed,
-            Selected,
             Disabled,
         }
 
@@ -67,11 +58,6 @@ namespace UnityEngine.UI
             DoStateTransition(SelectionState.Normal, false);
         }
 
-        public virtual void OnPointerEnter(PointerEventData eventData)
-        {
-            DoStateTransition(SelectionState.Highlighted, false);
-        }
-
         public virtual void OnPointerExit(PointerEventData eventData)
         {
             DoStateTransition(SelectionState.Normal, false);
@@ -83,36 +69,24 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
-        [Serializable]
         public class ButtonClickedEvent : UnityEvent
         {
         }
 
-        private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get { return m_OnClick; }
-            set { m_OnClick = value; }
-        }
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            m_OnClick.Invoke();
+            onClick.Invoke();
         }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : Selectable
     {
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool>
-        {
-        }
-
         private bool m_bIsOn;
-        public ToggleEvent onValueChanged = new ToggleEvent();
+        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
 
         // a change fires onValueChanged
         public bool isOn
@@ -120,18 +94,12 @@ namespace UnityEngine.UI
             get { return m_bIsOn; }
             set
             {
-                if (m_bIsOn == value)
+                if (m_bIsOn != value)
                 {
-                    return;
+                    m_bIsOn = value;
+                    onValueChanged.Invoke(value);
                 }
-                m_bIsOn = value;
-                onValueChanged.Invoke(m_bIsOn);
             }
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            isOn = !isOn;
         }
     }
 
@@ -160,61 +128,36 @@ namespace UnityEngine.UI
 
     public class Dropdown : Selectable
     {
-        [Serializable]
         public class OptionData
         {
             public string text;
-
-            public OptionData()
-            {
-            }
-
-            public OptionData(string text)
-            {
-                this.text = text;
-            }
         }
 
-        [Serializable]
-        public class DropdownEvent : UnityEvent<int>
-        {
-        }
-
-        private List<OptionData> m_kOptions = new List<OptionData>();
         private int m_iValue;
         public Text captionText;
-        public DropdownEvent onValueChanged = new DropdownEvent();
+        public UnityEvent<int> onValueChanged = new UnityEvent<int>();
 
-        public List<OptionData> options
-        {
-            get { return m_kOptions; }
-            set
-            {
-                m_kOptions = value;
-                RefreshShownValue();
-            }
-        }
+        public List<OptionData> options { get; } = new List<OptionData>();
 
-        // clamped to the options; a change fires onValueChanged and shows the option's text
+        // clamped to the options; a change shows the option's text and fires onValueChanged
         public int value
         {
             get { return m_iValue; }
             set
             {
-                int iValue = Math.Max(0, Math.Min(m_kOptions.Count - 1, value));
-                if (iValue == m_iValue)
+                int iValue = Math.Max(0, Math.Min(options.Count - 1, value));
+                if (iValue != m_iValue)
                 {
-                    return;
+                    m_iValue = iValue;
+                    RefreshShownValue();
+                    onValueChanged.Invoke(m_iValue);
                 }
-                m_iValue = iValue;
-                RefreshShownValue();
-                onValueChanged.Invoke(m_iValue);
             }
         }
 
         public void ClearOptions()
         {
-            m_kOptions.Clear();
+            options.Clear();
             m_iValue = 0;
             RefreshShownValue();
         }
@@ -223,18 +166,17 @@ namespace UnityEngine.UI
         {
             foreach (string kText in options)
             {
-                m_kOptions.Add(new OptionData(kText));
+                this.options.Add(new OptionData { text = kText });
             }
             RefreshShownValue();
         }
 
         private void RefreshShownValue()
         {
-            if (ReferenceEquals(captionText, null))
+            if (captionText != null)
             {
-                return;
+                captionText.text = m_iValue < options.Count ? options[m_iValue].text : "";
             }
-            captionText.text = m_iValue >= 0 && m_iValue < m_kOptions.Count ? m_kOptions[m_iValue].text : "";
         }
     }
 

@@ -14,16 +14,6 @@ namespace UnityEngine
             this.x = x;
             this.y = y;
         }
-
-        public static Vector2 zero
-        {
-            get { return new Vector2(0, 0); }
-        }
-
-        public override string ToString()
-        {
-            return string.Format("({0:F2}, {1:F2})", x, y);
-        }
     }
 
     public struct Vector3
@@ -39,26 +29,9 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public Vector3(float x, float y)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = 0;
-        }
-
         public static Vector3 one
         {
             get { return new Vector3(1, 1, 1); }
-        }
-
-        public static Vector3 zero
-        {
-            get { return new Vector3(0, 0, 0); }
-        }
-
-        public override string ToString()
-        {
-            return string.Format("({0:F2}, {1:F2}, {2:F2})", x, y, z);
         }
     }
 
@@ -69,7 +42,7 @@ namespace UnityEngine
         public float b;
         public float a;
 
-        public Color(float r, float g, float b, float a)
+        public Color(float r, float g, float b, float a = 1.0f)
         {
             this.r = r;
             this.g = g;
@@ -77,49 +50,32 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public Color(float r, float g, float b) : this(r, g, b, 1.0f)
-        {
-        }
-
         public static Color white
         {
-            get { return new Color(1, 1, 1, 1); }
+            get { return new Color(1, 1, 1); }
         }
 
         public static Color grey
         {
-            get { return new Color(0.5f, 0.5f, 0.5f, 1); }
+            get { return new Color(0.5f, 0.5f, 0.5f); }
         }
 
         public static Color black
         {
-            get { return new Color(0, 0, 0, 1); }
+            get { return new Color(0, 0, 0); }
         }
 
         public static Color operator *(Color c, float f)
         {
             return new Color(c.r * f, c.g * f, c.b * f, c.a * f);
         }
-
-        public override string ToString()
-        {
-            return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-        }
     }
 
     public struct Rect
     {
-        public float x;
-        public float y;
-        public float width;
-        public float height;
-
         public Rect(float x, float y, float width, float height)
         {
-            this.x = x;
-            this.y = y;
-            this.width = width;
-            this.height = height;
+            // nothing reads it back
         }
     }
 

@@ -5,35 +5,27 @@ using UnityEngine;
 
 namespace Vuplex.WebView
 {
-    /// <summary>
-    /// The web view inside a prefab
-    /// </summary>
     public interface IWebView
     {
         void LoadUrl(string url);
     }
 
-    public class CanvasWebViewPrefab : MonoBehaviour
+    public class CanvasWebViewPrefab : MonoBehaviour, IWebView
     {
-        protected IWebView m_kWebView = new _LoggingWebView();
-
         public IWebView WebView
         {
-            get { return m_kWebView; }
+            get { return this; }
         }
 
         // nothing to start here: done at once
         public Task WaitUntilInitialized()
         {
-            return Task.FromResult(true);
+            return Task.CompletedTask;
         }
 
-        protected class _LoggingWebView : IWebView
+        public void LoadUrl(string url)
         {
-            public void LoadUrl(string url)
-            {
-                Debug.Log("CanvasWebViewPrefab: would load " + url);
-            }
+            Debug.Log("CanvasWebViewPrefab: would load " + url);
         }
     }
 }

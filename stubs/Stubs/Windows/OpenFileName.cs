@@ -5,13 +5,13 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
 public class OpenFileName
 {
-    public int structSize = 0;
-    public string filter = null;
-    public string file = null;
-    public int maxFile = 0;
-    public string fileTitle = null;
-    public int maxFileTitle = 0;
-    public string initialDir = null;
-    public string title = null;
-    public int flags = 0;
+    public int structSize;
+    public string filter;
+    public string file;
+    public int maxFile;
+    public string fileTitle;
+    public int maxFileTitle;
+    public string initialDir;
+    public string title;
+    public int flags;
 }

@@ -4,13 +4,12 @@
 // and the window calls only log what they would do on Windows.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 public static class UT_WinDLL
 {
-    /// <summary>
-    /// Where the folder/file dialogs read their answer (the host may swap it)
-    /// </summary>
+    // where the folder/file dialogs read their answer (the host may swap it)
     public static Func<string> ReadLine = Console.ReadLine;
 
     public static void InitWinPlatformSetting()
@@ -43,9 +42,7 @@ public static class UT_WinDLL
         Debug.Log("UT_WinDLL.ShowWindowBorders: would " + (bShow ? "show" : "hide") + " the window borders");
     }
 
-    /// <summary>
-    /// Cursor position in screen pixels (top-left origin), from the engine's mouse position
-    /// </summary>
+    // cursor position in screen pixels (top-left origin), from the engine's mouse position
     public static System.Drawing.Point GetCursorPosition()
     {
         Vector3 kMouse = Input.mousePosition;
@@ -62,76 +59,35 @@ public static class UT_WinDLL
         Debug.Log("UT_WinDLL.SetAutoStartup: would " + (bEnable ? "add the launcher to" : "remove the launcher from") + " the Run key of the registry");
     }
 
-    /// <summary>
-    /// Give the file the Hidden attribute
-    /// </summary>
+    // gives the file the Hidden attribute (as Windows, nothing when there is no such file)
     public static void HideFile(string strPath)
     {
-        if (!File.Exists(strPath))
+        if (File.Exists(strPath))
         {
-            return;
+            File.SetAttributes(strPath, File.GetAttributes(strPath) | FileAttributes.Hidden);
         }
-        File.SetAttributes(strPath, File.GetAttributes(strPath) | FileAttributes.Hidden);
     }
 
-    /// <summary>
-    /// Free space in GB of the disk that holds the current directory (this machine has no volume letters)
-    /// </summary>
+    // free space in GB of the disk that holds the current directory (this machine has no volume letters)
     public static float GetHardDiskFreeSpace(string strVolumn)
     {
-        string strDir = Path.GetFullPath(Directory.GetCurrentDirectory());
-        DriveInfo kBest = null;
-        try
-        {
-            // the mount with the longest root that holds the directory
-            foreach (DriveInfo kDrive in DriveInfo.GetDrives())
-            {
-                string strRoot = kDrive.RootDirectory.FullName;
-                if (!strDir.StartsWith(strRoot, StringComparison.Ordinal))
-                {
-                    continue;
-                }
-                if (kBest == null || strRoot.Length > kBest.RootDirectory.FullName.Length)
-                {
-                    kBest = kDrive;
-                }
-            }
-            if (kBest == null)
-            {
-                kBest = new DriveInfo(Path.GetPathRoot(strDir));
-            }
-            return (float)(kBest.AvailableFreeSpace / (1024.0 * 1024.0 * 1024.0));
-        }
-        catch (Exception e)
-        {
-            Debug.LogError("UT_WinDLL.GetHardDiskFreeSpace: " + e.Message);
-            return 0f;
-        }
+        string strDir = Directory.GetCurrentDirectory();
+        DriveInfo kDrive = DriveInfo.GetDrives().Where(d => strDir.StartsWith(d.RootDirectory.FullName)).OrderBy(d => d.RootDirectory.FullName.Length).Last();
+        return (float)(kDrive.AvailableFreeSpace / (1024.0 * 1024.0 * 1024.0));
     }
 
-    /// <summary>
-    /// Folder dialog: the next line the user types (trimmed), "" when none
-    /// </summary>
+    // folder dialog: the next line the user types (trimmed), "" when none
     public static string GetDir()
     {
         Debug.Log("UT_WinDLL.GetDir: folder dialog, type a folder (empty line: cancel)");
-        string strLine = ReadLine != null ? ReadLine() : null;
-        return strLine == null ? "" : strLine.Trim();
+        return (ReadLine() ?? "").Trim();
     }
 
-    /// <summary>
-    /// File dialog: the next line the user types becomes ofn.file; false when empty (cancelled)
-    /// </summary>
+    // file dialog: the next line the user types becomes ofn.file; false when empty (cancelled)
     public static bool GetOpenFileName1(OpenFileName ofn)
     {
         Debug.Log("UT_WinDLL.GetOpenFileName1: file dialog \"" + ofn.title + "\", type a file (empty line: cancel)");
-        string strLine = ReadLine != null ? ReadLine() : null;
-        strLine = strLine == null ? "" : strLine.Trim();
-        if (strLine.Length <= 0)
-        {
-            return false;
-        }
-        ofn.file = strLine;
-        return true;
+        ofn.file = (ReadLine() ?? "").Trim();
+        return ofn.file.Length > 0;
     }
 }
