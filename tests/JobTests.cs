@@ -30,6 +30,8 @@ public class JobTests
             w.Frames(1);
             Assert.True(w.m_kApp.m_kUISys_Launcher.m_kPage_Prepare.gameObject.activeInHierarchy);
             Assert.False(w.Main.gameObject.activeInHierarchy);
+            Assert.EndsWith("%", w.m_kApp.m_kUISys_Launcher.m_kPage_Prepare.m_kText_Progress.text);
+            Assert.Contains(Player.Objects, go => go.name == "ThinkingAnalytics");
             Assert.Equal(1280, Screen.width);
             Assert.Equal(757, Screen.height);
 
