@@ -12,6 +12,7 @@ using UnityEngine.UI;
 /// <summary>
 /// 玩家的输入：一行一个操作，在帧之间执行（鼠标与渲染的替代）
 /// "Type.Method [arg]" 调用场景中该对象的处理函数；"pick 名字 序号" 选下拉项；"fill 名字 文本" 填输入框；"screen" 打印可见文本
+/// 类型或名字后加 "#N" 取同名的第N个（从1数起，可见的优先），如列表的克隆
 /// </summary>
 public static class HostInput
 {
@@ -77,7 +78,7 @@ public static class HostInput
         string strMethod = kParts[0].Substring(iDot + 1);
         Component kTarget = null;
         MethodInfo kMethod = null;
-        foreach (Component kCom in _components().Where(c => c.GetType().Name == strName).Concat(_components().Where(c => c.gameObject.name == strName)))
+        foreach (Component kCom in _targets(strName))
         {
             kMethod = kCom.GetType()
                 .GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy)
@@ -127,16 +128,26 @@ public static class HostInput
         return m_kLines.TryTake(out strLine, Timeout.Infinite) ? strLine : null;
     }
 
-    //场景中的组件，可见的优先
-    static IEnumerable<Component> _components()
+    //"类型[#N]"的组件，再"名字[#N]"的对象的组件；场景中可见的优先
+    static IEnumerable<Component> _targets(string strName)
     {
+        string[] kNameNo = strName.Split('#');
+        int iNo = kNameNo.Length > 1 ? int.Parse(kNameNo[1]) : 0;
         List<GameObject> kObjects = Player.Objects.ToList();
-        return kObjects.Where(go => go.activeInHierarchy).Concat(kObjects.Where(go => !go.activeInHierarchy)).SelectMany(go => go.GetComponents<Component>());
+        kObjects = kObjects.Where(go => go.activeInHierarchy).Concat(kObjects.Where(go => !go.activeInHierarchy)).ToList();
+        IEnumerable<Component> kByType = kObjects.SelectMany(go => go.GetComponents<Component>()).Where(c => c.GetType().Name == kNameNo[0]);
+        IEnumerable<GameObject> kByName = kObjects.Where(go => go.name == kNameNo[0]);
+        if (iNo > 0)
+        {
+            kByType = kByType.Skip(iNo - 1).Take(1);
+            kByName = kByName.Skip(iNo - 1).Take(1);
+        }
+        return kByType.Concat(kByName.SelectMany(go => go.GetComponents<Component>()));
     }
 
     static T _find<T>(string strName) where T : Component
     {
-        T kFound = _components().OfType<T>().FirstOrDefault(c => c.gameObject.name == strName);
+        T kFound = _targets(strName).OfType<T>().FirstOrDefault();
         if (kFound == null)
         {
             Console.WriteLine("not in the scene: " + strName);

@@ -96,6 +96,11 @@ public static class LauncherScene
         kUpdate.m_kBtn_Update = _button("Btn_Update", kUpdate.transform);
         kUpdate.m_kBtn_Tool = _button("Btn_UpdateTool", kUpdate.transform);
         kPage.m_kCom_Stage_GameNormal = _ui<UICom_Launcher_Stage_GameNormal>("Stage_GameNormal", kTrans, false);
+        //按钮的点击，如场景中所连
+        kInstall.m_kBtn_Install.onButtonClick.AddListener(kInstall.OnBtn_Install);
+        kInstall.m_kBtn_Tool.onButtonClick.AddListener(kPage.OnBtn_Tool);
+        kUpdate.m_kBtn_Update.onButtonClick.AddListener(kUpdate.OnBtn_Update);
+        kUpdate.m_kBtn_Tool.onButtonClick.AddListener(kPage.OnBtn_Tool);
 
         UICom_Launcher_GameDownloading kDownloading = kPage.m_kCom_GameDownloading = _ui<UICom_Launcher_GameDownloading>("GameDownloading", kTrans, false);
         kDownloading.m_kSlider_Progress = _ui<Slider>("Slider_Download", kDownloading.transform);
@@ -114,6 +119,7 @@ public static class LauncherScene
         kService.m_kCanvasGroup = kService.gameObject.AddComponent<CanvasGroup>();
         kService.m_kUINode = _ui<RectTransform>("DialogService_UINode", kService.transform);
         kService.m_kDropDown_QuestionType = _dropdown("Dropdown_QuestionType", kService.transform);
+        kService.m_kDropDown_QuestionType.onValueChanged.AddListener(kService.OnEvent_SelectQuestionType);
         kService.m_kInputField_QuestionDetail = _ui<InputField>("Input_QuestionDetail", kService.transform);
         kService.m_kInputField_Email = _ui<InputField>("Input_Email", kService.transform);
         kService.m_kTip_SelectImage = _ui<RectTransform>("Tip_SelectImage", kService.transform);

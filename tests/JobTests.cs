@@ -109,7 +109,7 @@ public class JobTests
             bool bProgressShown = false;
             w.m_kAnswers.Enqueue("C:Games");
             w.Input("UICom_Launcher_Stage_GameInstall.OnBtn_ChangeInstallDir");
-            w.Input("UICom_Launcher_Stage_GameInstall.OnBtn_Install");
+            w.Input("Btn_Install.OnPointerClick");
             Assert.Equal(enum_Launcher_StageType.ST_GAME_INSTALLING, w.Logic.CurrentStageType);
             w.StepUntil(() =>
             {
@@ -135,7 +135,10 @@ public class JobTests
             w.Install();
             Assert.Contains("The game needs an update", w.Dialog);
             Assert.Contains("Target version: 1.0.0_1", w.Dialog);
-            w.Input("UICom_Launcher_DialogTip.OnBtn_Confirm");
+            w.Input("UICom_Launcher_DialogTip.OnBtn_Cancel");
+            w.Frames(2);
+            Assert.True(w.Main.m_kCom_Stage_GameUpdate.gameObject.activeInHierarchy);
+            w.Input("Btn_Update.OnPointerClick");
             w.StepUntil(() => w.Logic.CurrentStageType == enum_Launcher_StageType.ST_GAME_NORMAL);
             Assert.Equal("build 1.0.0_1", File.ReadAllText(w.GameDir + "ro_Data/StreamingAssets/data.txt").Trim());
             Assert.True(File.Exists(w.GameDir + "ro_Data/StreamingAssets/resources.txt"));
@@ -310,7 +313,9 @@ public class JobTests
 
             w.Input("UICom_Launcher_ShowCaseImg.OnBtn_Click");
             Assert.Equal("https://ro.example.com/event/summer-festival", Application.lastOpenedURL);
-            kShowCase.m_kRoot_PageNo.GetComponentsInChildren<UICom_Launcher_ShowCasePageNo>()[2].OnBtn_Click();
+            w.Input("UICom_Launcher_ShowCaseImg#2.OnBtn_Click");
+            Assert.Equal("https://ro.example.com/event/login-bonus", Application.lastOpenedURL);
+            w.Input("UICom_Launcher_ShowCasePageNo#3.OnBtn_Click");
             Assert.Equal(2, kShowCase.m_kUICom_Snap.LerpTargetIndex);
         }
     }
@@ -327,11 +332,11 @@ public class JobTests
             Assert.Equal("The summer festival begins", kItems[0].m_kText_Title.text);
             Assert.Equal(UT_Helper.TimeStampToDate(1750219200).Month + "/" + UT_Helper.TimeStampToDate(1750219200).Day, kItems[0].m_kText_Time.text);
 
-            kAnnounce.m_kTrans_TogContent.GetComponentsInChildren<Toggle>()[3].isOn = true;
+            w.Input("UICom_Launcher_AnnounceTog#4.Select True");
             w.Frames(1);
             kItems = kAnnounce.m_kTrans_TplContent.GetComponentsInChildren<UICom_Launcher_AnnounceTpl>();
             Assert.All(kItems, i => Assert.Equal("Updates", i.m_kText_CategoryName.text));
-            kItems[0].OpenUrl();
+            w.Input("UICom_Launcher_AnnounceTpl#1.OpenUrl");
             Assert.Equal("https://ro.example.com/news/3", Application.lastOpenedURL);
 
             w.Input("UICom_Launcher_Announce.OnBtn_News");
@@ -509,6 +514,22 @@ public class JobTests
         Assert.Equal(UI_Helper.TabState.TS_INVALID, kGroup.GetComponentsInChildren<UI_Tab>()[0].TabState);
         Assert.False(kGroup.GetComponentsInChildren<UI_Tab>()[1].GetTabSelect());
         Player.Reset();
+
+        //the launcher's install buttons: disabled while installing, their clicks do nothing
+        using (LauncherWorld w = new LauncherWorld().Started(NEED_INSTALL))
+        {
+            w.m_kAnswers.Enqueue("C:Games");
+            w.Input("UICom_Launcher_Stage_GameInstall.OnBtn_ChangeInstallDir");
+            w.Input("Btn_Install.OnPointerClick");
+            w.Frames(1);
+            UI_Com_CustomButton kInstall = w.Main.m_kCom_Stage_GameInstall.m_kBtn_Install;
+            Assert.False(kInstall.ButtonEnable);
+            kInstall.onButtonClick.AddListener(() => iClick++);
+            w.Input("Btn_Install.OnPointerClick");
+            w.Input("Btn_InstallTool.OnPointerClick");
+            Assert.Equal(4, iClick);
+            Assert.False(w.Main.m_kCom_DialogTool.gameObject.activeInHierarchy);
+        }
     }
 
     [Fact]

@@ -75,6 +75,13 @@ public class RuleTests
             w.StepUntil(() => w.Logic.CurrentStageType == enum_Launcher_StageType.ST_GAME_NEED_UPDATE);
             Assert.Equal("build 1.0.0_0", File.ReadAllText(w.GameDir + "ro_Data/StreamingAssets/data.txt").Trim());
             Assert.False(File.Exists(w.GameDir + "pkg_00"));
+
+            //the patch is not larger than a part: its empty list replaces the old parts, its zip is fetched
+            Assert.Empty(w.Logic.PCInfo.subFiles);
+            w.Frames(2);
+            w.Input("UICom_Launcher_DialogTip.OnBtn_Confirm");
+            w.StepUntil(() => w.Logic.CurrentStageType == enum_Launcher_StageType.ST_GAME_NORMAL);
+            Assert.Equal("build 1.0.0_1", File.ReadAllText(w.GameDir + "ro_Data/StreamingAssets/data.txt").Trim());
         }
     }
 

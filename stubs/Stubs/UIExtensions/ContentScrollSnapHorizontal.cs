@@ -1,5 +1,5 @@
 // Stand-in for Unity UI Extensions' ContentScrollSnapHorizontal (the package cannot run here): a
-// paged horizontal scroller. No layout is drawn: it keeps the page it moves to (LerpTargetIndex).
+// paged horizontal scroller. No layout is drawn: it keeps the page it moves to (LerpTargetIndex) and logs it.
 namespace UnityEngine.UI.Extensions
 {
     public class ContentScrollSnapHorizontal : MonoBehaviour
@@ -23,6 +23,7 @@ namespace UnityEngine.UI.Extensions
         public void GoTo(MoveInfo info)
         {
             LerpTargetIndex = info.index;
+            Debug.Log("ContentScrollSnapHorizontal: would " + (info.jump ? "jump" : "scroll") + " to page " + (info.index + 1));
         }
 
         public void UpdateLayoutAndMoveTo(MoveInfo info)
