@@ -60,10 +60,18 @@ public static class HostInput
                 PrintScreen();
                 return;
             case "pick":
-                _find<Dropdown>(kNameArg[0]).value = int.Parse(kNameArg[1]);
+                Dropdown kDropdown = _find<Dropdown>(kNameArg[0]);
+                if (kDropdown != null && kNameArg.Length > 1)
+                {
+                    kDropdown.value = int.Parse(kNameArg[1]);
+                }
                 return;
             case "fill":
-                _find<InputField>(kNameArg[0]).text = kNameArg.Length > 1 ? kNameArg[1] : "";
+                InputField kInput = _find<InputField>(kNameArg[0]);
+                if (kInput != null)
+                {
+                    kInput.text = kNameArg.Length > 1 ? kNameArg[1] : "";
+                }
                 return;
         }
 

@@ -127,6 +127,17 @@ public class HelperTests : IDisposable
         kBroken.Start();
         TestWorld.WaitFor(() => kBroken.Finished);
         Assert.NotEqual(ZipHelper.ZipResult.Success, kBroken.UnzipResult);
+
+        //an entry naming a place outside the folder fails the unzip
+        using (ZipArchive kZip = ZipFile.Open(m_kDir + "/evil.zip", ZipArchiveMode.Create))
+        {
+            _entry(kZip, "../evil.txt", "evil");
+        }
+        UT_UnzipTask kEvil = new UT_UnzipTask(m_kDir + "/game/", m_kDir + "/evil.zip");
+        kEvil.Start();
+        TestWorld.WaitFor(() => kEvil.Finished);
+        Assert.NotEqual(ZipHelper.ZipResult.Success, kEvil.UnzipResult);
+        Assert.False(File.Exists(m_kDir + "/evil.txt"));
     }
 
     [Fact]

@@ -282,6 +282,11 @@ public class JobTests
             Assert.Equal(2, kDropdown.value);
             Assert.Contains("Newest", _texts<Text>(w.Main.m_kCom_Announce.m_kTrans_TogContent, t => t.text));
 
+            //a line without the index or naming no control changes nothing
+            w.Input("pick Dropdown_Language");
+            w.Input("pick Dropdown_Languages 0");
+            w.Input("fill Input_Languages x");
+            Assert.Equal(2, kDropdown.value);
             w.Input("pick Dropdown_Language 0");
             Assert.Equal("0", _read("playersetting.ini", "Language"));
             Assert.Equal(MoonCommonLib.ELanguage.SimplifiedChinese, LC_Localization.Instance.language);
@@ -448,7 +453,7 @@ public class JobTests
             Assert.Contains("邮箱地址不对", w.Dialog);
             w.Input("UICom_Launcher_DialogTip.OnBtn_Confirm");
 
-            w.Input("fill Input_Email player@example.com");
+            w.Input("fill Input_Email first.last@my-mail.example.com");
             w.Input("UICom_Launcher_DialogService.OnBtn_Confirm");
             Assert.False(kService.gameObject.activeInHierarchy);
         }
@@ -558,10 +563,12 @@ public class JobTests
         string strDir = TestWorld.NewTempDir();
         try
         {
-            Directory.CreateDirectory(strDir + "/from");
+            Directory.CreateDirectory(strDir + "/from/sub");
             File.WriteAllText(strDir + "/from/a.txt", "a");
-            LC_LauncherFileHelper.CopyFolder(strDir + "/from", strDir + "/to", true);
+            File.WriteAllText(strDir + "/from/sub/b.txt", "b");
+            LC_LauncherFileHelper.CopyFolder(strDir + "/from/", strDir + "/to", true);
             Assert.Equal("a", File.ReadAllText(strDir + "/to/a.txt"));
+            Assert.Equal("b", File.ReadAllText(strDir + "/to/sub/b.txt"));
             Assert.False(Directory.Exists(strDir + "/from"));
 
             TestWorld.EnterDir(strDir);

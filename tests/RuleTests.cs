@@ -76,12 +76,28 @@ public class RuleTests
             Assert.Equal("build 1.0.0_0", File.ReadAllText(w.GameDir + "ro_Data/StreamingAssets/data.txt").Trim());
             Assert.False(File.Exists(w.GameDir + "pkg_00"));
 
-            //the patch is not larger than a part: its empty list replaces the old parts, its zip is fetched
+            //the patch is not larger than a part and has no list: the old parts are dropped, its zip is fetched
             Assert.Empty(w.Logic.PCInfo.subFiles);
             w.Frames(2);
             w.Input("UICom_Launcher_DialogTip.OnBtn_Confirm");
             w.StepUntil(() => w.Logic.CurrentStageType == enum_Launcher_StageType.ST_GAME_NORMAL);
             Assert.Equal("build 1.0.0_1", File.ReadAllText(w.GameDir + "ro_Data/StreamingAssets/data.txt").Trim());
+        }
+    }
+
+    [Fact]
+    public void Stages_StopHaltsTheRunningStage()
+    {
+        using (LauncherWorld w = _pickFolder(new LauncherWorld().Started(NEED_INSTALL), "C:Games"))
+        {
+            LC_LauncherStageBase[] kStages = { new LC_LauncherStage_GameInstall(), new LC_LauncherStage_GameUpdate(), new LC_LauncherStage_LauncherUpdate() };
+            foreach (LC_LauncherStageBase kStage in kStages)
+            {
+                kStage.Start();
+                kStage.Stop();
+            }
+            Assert.Throws<TimeoutException>(() => w.StepUntil(() => kStages.Any(s => s.Result != LC_LauncherStageBase.StageResult.SR_NONE), 3));
+            Assert.False(File.Exists(w.GameDir + "ro.exe"));
         }
     }
 

@@ -61,6 +61,7 @@ namespace MoonCommonLib
             {
                 Debug.LogError("DownTexture failed " + kUrl + " : " + kRequest.error);
             }
+            kRequest.Dispose();
         }
     }
 }

@@ -167,11 +167,10 @@ public class GameServer
         byte[] kZip = m_kZipMap[strBest];
         string strUrl = BaseUrl + "GameData/" + strBest;
         JObject kData = JObject.FromObject(new { status = _version(strBest) > kAsked ? 1 : 0, last_version = strBest, url = strUrl + ".zip", file_size = kZip.Length, file_hash = _sha1(kZip) });
-        // with parts offered, every build has its list: empty when its zip is not larger than a part
-        if (m_lPartSize > 0)
+        if (m_lPartSize > 0 && kZip.Length > m_lPartSize)
         {
             JArray kList = new JArray();
-            for (int i = 0; kZip.Length > m_lPartSize && i * m_lPartSize < kZip.Length; i++)
+            for (int i = 0; i * m_lPartSize < kZip.Length; i++)
             {
                 byte[] kPart = _part(kZip, i);
                 string strName = "pkg_" + i.ToString("00");

@@ -9,12 +9,12 @@ public class LC_LauncherStage_Prepare : LC_LauncherStageBase
         base.Stop();
         base.Start();
 
-        MainAPP.Instance.m_kLauncherLogic.StartCoroutine(_asyncPrepare());
+        m_kCoroutine = MainAPP.Instance.m_kLauncherLogic.StartCoroutine(_asyncPrepare());
     }
 
     public override void Stop()
     {
-        MainAPP.Instance.m_kLauncherLogic.StopCoroutine(_asyncPrepare());
+        MainAPP.Instance.m_kLauncherLogic.StopCoroutine(m_kCoroutine);
     }
 
     protected System.Collections.IEnumerator _asyncPrepare()

@@ -202,11 +202,11 @@ public class LC_LauncherFileHelper
             Directory.CreateDirectory(destDir);
         }
 
-        string[] files = Directory.GetFiles(sourceDir);
+        string[] files = Directory.GetFiles(sourceDir, "*", SearchOption.AllDirectories);
         foreach (string file in files)
         {
             FileInfo fileInfo = new FileInfo(file);
-            string destFileDir = fileInfo.DirectoryName.Replace(sourceDir, destDir);
+            string destFileDir = Path.Combine(destDir, Path.GetDirectoryName(file.Substring(sourceDir.Length).TrimStart('/', '\\')));
 
             if (!Directory.Exists(destFileDir))
             {

@@ -9,6 +9,7 @@ public class LC_LauncherStageBase : MonoBehaviour {
     }
 
     protected StageResult m_eStageResult;
+    protected Coroutine m_kCoroutine;       //Start 启动的协程, Stop 停止它
     public StageResult Result { get { return m_eStageResult; } }
 
     public virtual void Start()

@@ -9,12 +9,12 @@ public class LC_LauncherStage_GameInstall : LC_LauncherStageBase
         base.Stop();
         base.Start();
 
-        MainAPP.Instance.m_kLauncherLogic.StartCoroutine(_asyncGameInstall());
+        m_kCoroutine = MainAPP.Instance.m_kLauncherLogic.StartCoroutine(_asyncGameInstall());
     }
 
     public override void Stop()
     {
-        MainAPP.Instance.m_kLauncherLogic.StopCoroutine(_asyncGameInstall());
+        MainAPP.Instance.m_kLauncherLogic.StopCoroutine(m_kCoroutine);
     }
 
     protected IEnumerator _asyncGameInstall()

@@ -10,12 +10,12 @@ public class LC_LauncherStage_GameRepair : LC_LauncherStageBase
         base.Stop();
         base.Start();
 
-        MainAPP.Instance.m_kLauncherLogic.StartCoroutine(_asyncGameRepair());
+        m_kCoroutine = MainAPP.Instance.m_kLauncherLogic.StartCoroutine(_asyncGameRepair());
     }
 
     public override void Stop()
     {
-        MainAPP.Instance.m_kLauncherLogic.StopCoroutine(_asyncGameRepair());
+        MainAPP.Instance.m_kLauncherLogic.StopCoroutine(m_kCoroutine);
     }
 
     protected IEnumerator _asyncGameRepair()

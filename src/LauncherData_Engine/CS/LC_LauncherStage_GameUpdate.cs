@@ -9,12 +9,12 @@ public class LC_LauncherStage_GameUpdate : LC_LauncherStageBase
         base.Stop();
         base.Start();
 
-        MainAPP.Instance.m_kLauncherLogic.StartCoroutine(_asyncGameUpdate());
+        m_kCoroutine = MainAPP.Instance.m_kLauncherLogic.StartCoroutine(_asyncGameUpdate());
     }
 
     public override void Stop()
     {
-        MainAPP.Instance.m_kLauncherLogic.StopCoroutine(_asyncGameUpdate());
+        MainAPP.Instance.m_kLauncherLogic.StopCoroutine(m_kCoroutine);
     }
 
     protected IEnumerator _asyncGameUpdate()

@@ -9,12 +9,12 @@ public class LC_LauncherStage_LauncherUpdate : LC_LauncherStageBase
         base.Stop();
         base.Start();
 
-        MainAPP.Instance.m_kLauncherLogic.StartCoroutine(_asyncLuancherUpdate());
+        m_kCoroutine = MainAPP.Instance.m_kLauncherLogic.StartCoroutine(_asyncLuancherUpdate());
     }
 
     public override void Stop()
     {
-        MainAPP.Instance.m_kLauncherLogic.StopCoroutine(_asyncLuancherUpdate());
+        MainAPP.Instance.m_kLauncherLogic.StopCoroutine(m_kCoroutine);
     }
 
     protected IEnumerator _asyncLuancherUpdate()

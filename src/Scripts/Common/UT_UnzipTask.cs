@@ -63,7 +63,12 @@ public class UT_UnzipTask
                     {
                         break;
                     }
-                    string strPath = Path.Combine(m_kTargetDir, kEntry.FullName);
+                    string strPath = Path.GetFullPath(Path.Combine(m_kTargetDir, kEntry.FullName));
+                    //条目须留在目标目录内
+                    if (!strPath.StartsWith(Path.GetFullPath(m_kTargetDir).TrimEnd('/', '\\') + Path.DirectorySeparatorChar))
+                    {
+                        throw new IOException("entry outside the target dir: " + kEntry.FullName);
+                    }
                     Directory.CreateDirectory(Path.GetDirectoryName(strPath));
                     //目录项只建目录
                     if (kEntry.Name.Length > 0)

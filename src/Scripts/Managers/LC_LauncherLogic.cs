@@ -554,8 +554,8 @@ public class LC_LauncherLogic : MonoBehaviour
         m_kPCVersionInfo.fileHash = kJsonRoot["file_hash"].ToString();
 
         // hotupdate muti packages
+        m_kPCVersionInfo.subFiles = new List<PCVersionInfo.SubFileInfo>();
         if (kJsonRoot.Keys.Contains("list") && kJsonRoot["list"] != null) {
-            m_kPCVersionInfo.subFiles = new List<PCVersionInfo.SubFileInfo>();
             JsonData tmpFiles = kJsonRoot["list"];
             for (int i = 0; i < tmpFiles.Count; i++) {
                 PCVersionInfo.SubFileInfo subFile = new PCVersionInfo.SubFileInfo();
@@ -989,7 +989,7 @@ public class LC_LauncherLogic : MonoBehaviour
     /// </summary>
     protected bool _checkNeedDownloadPkg(int index)
     {
-        string path = LC_LauncherFileHelper.GetDirPath(LC_LauncherFileHelper.DirType.DT_LOCAL_TEMP_GAME) + "pkg_" + index.ToString().PadLeft(2, '0');
+        string path = LC_LauncherFileHelper.GetDirPath(LC_LauncherFileHelper.DirType.DT_LOCAL_TEMP_GAME) + PCInfo.subFiles[index].name;
         if (!File.Exists(path))
             return true;
 

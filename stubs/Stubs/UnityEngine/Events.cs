@@ -13,6 +13,11 @@ namespace UnityEngine.Events
     {
         internal List<Delegate> m_kCalls = new List<Delegate>();
 
+        public void RemoveAllListeners()
+        {
+            m_kCalls.Clear();
+        }
+
         // each listener called; one that throws is logged and the others still run
         internal void InvokeAll(Action<Delegate> kCall)
         {

@@ -41,6 +41,11 @@ namespace UnityEngine
             Player.AddInvoke(this, methodName, time);
         }
 
+        public void StopAllCoroutines()
+        {
+            Player.StopCoroutines(this);
+        }
+
         public void CancelInvoke(string methodName)
         {
             Player.CancelInvokes(this, methodName);

@@ -381,7 +381,7 @@ namespace UnityEngine
             }
         }
 
-        private static void StopCoroutines(MonoBehaviour kOwner)
+        internal static void StopCoroutines(MonoBehaviour kOwner)
         {
             foreach (Coroutine kCoroutine in s_kCoroutines)
             {

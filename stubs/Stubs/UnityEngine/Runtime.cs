@@ -58,11 +58,23 @@ namespace UnityEngine
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
 
+        // the display's own size (one 1920x1080 display stands in)
+        public static Resolution currentResolution
+        {
+            get { return new Resolution { width = 1920, height = 1080 }; }
+        }
+
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
             Screen.height = height;
         }
+    }
+
+    public struct Resolution
+    {
+        public int width;
+        public int height;
     }
 
     public class Display

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW
+    public class WWW : IDisposable
     {
         private volatile bool m_bDone;
         private byte[] m_kBytes;
@@ -28,6 +28,12 @@ namespace UnityEngine
                 }
                 m_bDone = true;
             });
+        }
+
+        // lets the downloaded bytes go
+        public void Dispose()
+        {
+            m_kBytes = null;
         }
 
         public bool isDone

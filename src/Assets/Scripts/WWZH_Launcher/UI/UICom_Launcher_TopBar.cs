@@ -146,7 +146,7 @@ public class UICom_Launcher_TopBar : UIBase
         const int height = 757;
         if (!m_kBool_Maximize)
         {
-            Screen.SetResolution(Screen.width, Screen.height, true);
+            Screen.SetResolution(Screen.currentResolution.width, Screen.currentResolution.height, true);
         }
         else
         {

@@ -98,6 +98,7 @@ public class UICom_Launcher_SettingPanel : UIBase
         m_kInputField_PhotoDir.text = kPhotoDir;
 
         RefreshDropdown();
+        m_kDropdown_Language.onValueChanged.RemoveAllListeners();
         m_kDropdown_Language.onValueChanged.AddListener
         (
             (int index) =>

@@ -105,6 +105,10 @@ public class UICom_Launcher_ShowCase : UIBase
                 m_kCom_PageNoInstanceList.Add(kCom_PageNoInstance);
                 pageIndex++;
             }
+            else
+            {
+                GameObject.Destroy(kCom_ImageInstance.gameObject);
+            }
         }
 
         //初始化轮转并启动

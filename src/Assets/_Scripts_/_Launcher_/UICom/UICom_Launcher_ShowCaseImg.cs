@@ -31,7 +31,7 @@ public class UICom_Launcher_ShowCaseImg : UIBase, IPointerEnterHandler, IPointer
         m_kLink = kLink;
 
         //先停止协程
-        StopCoroutine(_coroutineloadImage());
+        StopAllCoroutines();
         //启动协程
         StartCoroutine(_coroutineloadImage());
     }
@@ -64,10 +64,14 @@ public class UICom_Launcher_ShowCaseImg : UIBase, IPointerEnterHandler, IPointer
         if (kRequest.error != null)
         {
             if ("" != kRequest.error)
+            {
+                kRequest.Dispose();
                 yield break;
+            }
         }
 
         Texture2D texture = kRequest.texture;
+        kRequest.Dispose();
         Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
         m_kImage.sprite = sprite;
     }

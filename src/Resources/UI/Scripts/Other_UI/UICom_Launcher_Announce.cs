@@ -149,6 +149,10 @@ public class UICom_Launcher_Announce : UIBase
 
         string kReplyStr = "";               //http返回字符串
         httpTask1.GetResponse(out kReplyStr);
+        if (kReplyStr.Length <= 0)
+        {
+            return;
+        }
 
         JsonData jsonData = JsonMapper.ToObject(kReplyStr);
         if (!jsonData.Keys.Contains("data"))

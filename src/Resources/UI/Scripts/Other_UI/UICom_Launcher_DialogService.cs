@@ -66,7 +66,7 @@ public class UICom_Launcher_DialogService : UIBase
 
         ofn.initialDir = Application.dataPath;
         ofn.title = "打开或新建文件";
-        ofn.flags = 0x00080000 | 0x00000800 | 0x00000200 | 0x00000008;     // OFN_EXPLORER | OFN_PATHMUSTEXIST | OFN_ALLOWMULTISELECT | OFN_NOCHANGEDIR
+        ofn.flags = 0x00080000 | 0x00000800 | 0x00000008;     // OFN_EXPLORER | OFN_PATHMUSTEXIST | OFN_NOCHANGEDIR
 
         if (UT_WinDLL.GetOpenFileName1(ofn))
         {
@@ -99,7 +99,7 @@ public class UICom_Launcher_DialogService : UIBase
 
         string kEmail = m_kInputField_Email.text;
 
-        string kPattern = "^[a-zA-Z0-9_]+@[a-zA-Z0-9]+(\\.[a-zA-Z0-9]+){1,2}$";
+        string kPattern = "^[a-zA-Z0-9_.-]+@[a-zA-Z0-9-]+(\\.[a-zA-Z0-9-]+){1,2}$";
         System.Text.RegularExpressions.Regex kRegex = new System.Text.RegularExpressions.Regex(kPattern);
 
         // 判断邮箱是否有效

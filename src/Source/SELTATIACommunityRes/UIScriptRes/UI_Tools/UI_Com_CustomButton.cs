@@ -143,6 +143,7 @@ public class UI_Com_CustomButton : Button
     private bool m_bEnable = true;
     public bool ButtonEnable { get { return m_bEnable; } set { m_bEnable = value;
             if (!m_bEnable) {
+                CancelInvoke("_onLongPress");
                 _triggerState(m_kDisabledImageEntryList, m_kDisabledTextEntryList, true);
             } else {
                 _triggerState(m_kNormalImageEntryList, m_kNormalTextEntryList, true);
@@ -361,5 +362,6 @@ public class UI_Com_CustomButton : Button
     {
         base.OnDisable();
         _resetPressTime();
+        CancelInvoke("_onLongPress");
     }
 }
