@@ -55,6 +55,8 @@ public class UT_UnzipTask
     {
         try
         {
+            //条目须留在此目录内
+            string strTargetDir = Path.GetFullPath(m_kTargetDir).TrimEnd('/', '\\') + Path.DirectorySeparatorChar;
             using (ZipArchive kArchive = ZipFile.OpenRead(m_kZipPath))
             {
                 foreach (ZipArchiveEntry kEntry in kArchive.Entries)
@@ -64,8 +66,7 @@ public class UT_UnzipTask
                         break;
                     }
                     string strPath = Path.GetFullPath(Path.Combine(m_kTargetDir, kEntry.FullName));
-                    //条目须留在目标目录内
-                    if (!strPath.StartsWith(Path.GetFullPath(m_kTargetDir).TrimEnd('/', '\\') + Path.DirectorySeparatorChar))
+                    if (!strPath.StartsWith(strTargetDir))
                     {
                         throw new IOException("entry outside the target dir: " + kEntry.FullName);
                     }
