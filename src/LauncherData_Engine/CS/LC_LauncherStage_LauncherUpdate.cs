@@ -9,7 +9,7 @@ public class LC_LauncherStage_LauncherUpdate : LC_LauncherStageBase
         base.Stop();
         base.Start();
 
-        m_kCoroutine = MainAPP.Instance.m_kLauncherLogic.StartCoroutine(_asyncLuancherUpdate());
+        m_kCoroutine = MainAPP.Instance.m_kLauncherLogic.StartCoroutine(_asyncLauncherUpdate());
     }
 
     public override void Stop()
@@ -17,7 +17,7 @@ public class LC_LauncherStage_LauncherUpdate : LC_LauncherStageBase
         MainAPP.Instance.m_kLauncherLogic.StopCoroutine(m_kCoroutine);
     }
 
-    protected IEnumerator _asyncLuancherUpdate()
+    protected IEnumerator _asyncLauncherUpdate()
     {
         if (LC_LauncherFileHelper.CDNUrl == null || LC_LauncherFileHelper.CDNUrl.Length <= 0)
         {

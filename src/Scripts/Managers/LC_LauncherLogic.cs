@@ -84,14 +84,14 @@ public class LC_LauncherLogic : MonoBehaviour
     public bool CheckSum_Launcher()
     {
         List<string> kFileLines = UT_Helper.LoadTxtAllConfig(LC_LauncherFileHelper.GetFilePath(LC_LauncherFileHelper.DirType.DT_LOCAL_LAUNCHER, LC_LauncherFileHelper.FileType.FT_FILELIST));
-        string strLonncherDir = LC_LauncherFileHelper.GetDirPath(LC_LauncherFileHelper.DirType.DT_LOCAL_LAUNCHER);
+        string strLauncherDir = LC_LauncherFileHelper.GetDirPath(LC_LauncherFileHelper.DirType.DT_LOCAL_LAUNCHER);
 
         FileDetail kFileDetail = new FileDetail();
         foreach (string strLine in kFileLines)
         {
             kFileDetail.Decode(strLine);
             long lFileSize = kFileDetail.m_lFileSize;
-            string strFilePath = strLonncherDir + "/" + kFileDetail.m_kFilePath + kFileDetail.m_kFileName;
+            string strFilePath = strLauncherDir + "/" + kFileDetail.m_kFilePath + kFileDetail.m_kFileName;
 
             FileInfo kFileInfo = new FileInfo(strFilePath);
             if (!kFileInfo.Exists ||
@@ -1135,9 +1135,9 @@ public class LC_LauncherLogic : MonoBehaviour
 
         //启动后缩小到托盘
         bool bMinimizeToTrayOnGameStart = false;
-        string m_bMinimizeToTrayOnGameStart = UT_Helper.LoadTxtConfig(kConfigPath, "Config_MinimizeToTrayOnGameStart");
-        if (m_bMinimizeToTrayOnGameStart != null)
-            bMinimizeToTrayOnGameStart = int.Parse(m_bMinimizeToTrayOnGameStart) > 0;
+        string strMinimizeToTrayOnGameStart = UT_Helper.LoadTxtConfig(kConfigPath, "Config_MinimizeToTrayOnGameStart");
+        if (strMinimizeToTrayOnGameStart != null)
+            bMinimizeToTrayOnGameStart = int.Parse(strMinimizeToTrayOnGameStart) > 0;
 
         if (bMinimizeToTrayOnGameStart)
             UT_WinDLL.MinimizeToTray();
@@ -1172,9 +1172,9 @@ public class LC_LauncherLogic : MonoBehaviour
 
         //是否需要自动退出
         bool bExitWhenStartGame = false;
-        string m_bExitWhenStartGame = UT_Helper.LoadTxtConfig(kConfigPath, "Config_ExitWhenStartGame");
-        if (m_bExitWhenStartGame != null)
-            bExitWhenStartGame = int.Parse(m_bExitWhenStartGame) > 0;
+        string strExitWhenStartGame = UT_Helper.LoadTxtConfig(kConfigPath, "Config_ExitWhenStartGame");
+        if (strExitWhenStartGame != null)
+            bExitWhenStartGame = int.Parse(strExitWhenStartGame) > 0;
 
         if (bExitWhenStartGame)
         {

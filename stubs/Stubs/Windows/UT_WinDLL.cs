@@ -49,9 +49,9 @@ public static class UT_WinDLL
         return new System.Drawing.Point((int)kMouse.x, Screen.height - (int)kMouse.y);
     }
 
-    public static void MoveWindos(IntPtr hWnd, int iX, int iY)
+    public static void MoveWindow(IntPtr hWnd, int iX, int iY)
     {
-        Debug.Log("UT_WinDLL.MoveWindos: would move the window to " + iX + "," + iY);
+        Debug.Log("UT_WinDLL.MoveWindow: would move the window to " + iX + "," + iY);
     }
 
     public static void SetAutoStartup(bool bEnable)

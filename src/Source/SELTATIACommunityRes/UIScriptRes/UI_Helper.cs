@@ -86,7 +86,7 @@ public class UI_Helper
         }
     }
 
-    public static Tweener DOTween_AnchroPos(RectTransform kRectTransform, Vector2 kStartPos, Vector2 kEndPos, bool bReverse, float fAnimLength, float fDelayTime)
+    public static Tweener DOTween_AnchorPos(RectTransform kRectTransform, Vector2 kStartPos, Vector2 kEndPos, bool bReverse, float fAnimLength, float fDelayTime)
     {
         kRectTransform.DOKill();
         if (!bReverse)
@@ -101,7 +101,7 @@ public class UI_Helper
         }
     }
 
-    public static Tweener DOTween_AnchroPosX(RectTransform kRectTransform, float fStartPosX, float fEndPosX, bool bReverse, float fAnimLength, float fDelayTime)
+    public static Tweener DOTween_AnchorPosX(RectTransform kRectTransform, float fStartPosX, float fEndPosX, bool bReverse, float fAnimLength, float fDelayTime)
     {
         float fOldPosY = kRectTransform.anchoredPosition.y;
         kRectTransform.DOKill();
@@ -117,7 +117,7 @@ public class UI_Helper
         }
     }
 
-    public static Tweener DOTween_AnchroPosY(RectTransform kRectTransform, float fStartPosY, float fEndPosY, bool bReverse, float fAnimLength, float fDelayTime)
+    public static Tweener DOTween_AnchorPosY(RectTransform kRectTransform, float fStartPosY, float fEndPosY, bool bReverse, float fAnimLength, float fDelayTime)
     {
         float fOldPosX = kRectTransform.anchoredPosition.x;
         kRectTransform.DOKill();

@@ -23,12 +23,12 @@ public class LC_Semaphore
     /// <summary>
     /// 构造函数
     /// </summary>
-    /// <param name="eTage"></param>
+    /// <param name="eTag"></param>
     /// <param name="ID1"></param>
     /// <param name="ID2"></param>
-    public LC_Semaphore(LC_SemaphoreManager.SemaphoreTag eTage, int ID1 = 0, int ID2 = 0)
+    public LC_Semaphore(LC_SemaphoreManager.SemaphoreTag eTag, int ID1 = 0, int ID2 = 0)
     {
-        m_eSemaphoreTag = eTage;
+        m_eSemaphoreTag = eTag;
         m_ullSemaphoreID1 = (ulong)ID1;
         m_ullSemaphoreID2 = (ulong)ID2;
         m_iVersion = 0;
@@ -39,9 +39,9 @@ public class LC_Semaphore
         Init();
     }
 
-    public LC_Semaphore(LC_SemaphoreManager.SemaphoreTag eTage, ulong ID1, ulong ID2)
+    public LC_Semaphore(LC_SemaphoreManager.SemaphoreTag eTag, ulong ID1, ulong ID2)
     {
-        m_eSemaphoreTag = eTage;
+        m_eSemaphoreTag = eTag;
         m_ullSemaphoreID1 = ID1;
         m_ullSemaphoreID2 = ID2;
         m_iVersion = 0;

@@ -71,22 +71,22 @@ public class UICom_Launcher_SettingPanel : UIBase
         m_bConfig_MinimizeToTrayOnGameStart = false;
 
         string kConfigPath = LC_LauncherFileHelper.GetFilePath(LC_LauncherFileHelper.DirType.DT_LOCAL_LAUNCHER, LC_LauncherFileHelper.FileType.FT_PLAYERSETTING);
-        string kValue1 = UT_Helper.LoadTxtConfig(kConfigPath, "Config_MinimizeMode");
-        if (kValue1 != null)
+        string kMinimizeMode = UT_Helper.LoadTxtConfig(kConfigPath, "Config_MinimizeMode");
+        if (kMinimizeMode != null)
         {
-            m_iConfig_MinimizeMode = int.Parse(kValue1);
+            m_iConfig_MinimizeMode = int.Parse(kMinimizeMode);
         }
 
-        string kValue2 = UT_Helper.LoadTxtConfig(kConfigPath, "Config_AutoStartup");
-        if (kValue2 != null)
+        string kAutoStartup = UT_Helper.LoadTxtConfig(kConfigPath, "Config_AutoStartup");
+        if (kAutoStartup != null)
         {
-            m_bConfig_AutoStartup = int.Parse(kValue2) > 0 ? true : false;
+            m_bConfig_AutoStartup = int.Parse(kAutoStartup) > 0 ? true : false;
         }
 
-        string kValue3 = UT_Helper.LoadTxtConfig(kConfigPath, "Config_MinimizeToTrayOnGameStart");
-        if (kValue3 != null)
+        string kMinimizeToTrayOnGameStart = UT_Helper.LoadTxtConfig(kConfigPath, "Config_MinimizeToTrayOnGameStart");
+        if (kMinimizeToTrayOnGameStart != null)
         {
-            m_bConfig_MinimizeToTrayOnGameStart = int.Parse(kValue3) > 0 ? true : false;
+            m_bConfig_MinimizeToTrayOnGameStart = int.Parse(kMinimizeToTrayOnGameStart) > 0 ? true : false;
         }
 
         string kGameDir = LC_LauncherFileHelper.GetDirPath(LC_LauncherFileHelper.DirType.DT_LOCAL_GAME);

@@ -23,17 +23,17 @@ public class UICom_Launcher_ShowCaseImg : UIBase, IPointerEnterHandler, IPointer
         UT_Helper.SetActive(gameObject, false);
     }
 
-    public void Init(UICom_Launcher_ShowCase k_ShowCase, string kUrl, string kLink)
+    public void Init(UICom_Launcher_ShowCase kShowCase, string kUrl, string kLink)
     {
         //初始化输入是否有效
-        m_kShowCase = k_ShowCase;
+        m_kShowCase = kShowCase;
         m_kUrl = kUrl;
         m_kLink = kLink;
 
         //先停止协程
         StopAllCoroutines();
         //启动协程
-        StartCoroutine(_coroutineloadImage());
+        StartCoroutine(_coroutineLoadImage());
     }
 
     public void OnBtn_Click()
@@ -53,7 +53,7 @@ public class UICom_Launcher_ShowCaseImg : UIBase, IPointerEnterHandler, IPointer
     }
 
     //协程
-    protected IEnumerator _coroutineloadImage()
+    protected IEnumerator _coroutineLoadImage()
     {
         WWW kRequest = new WWW(m_kUrl);
         while (kRequest.isDone == false)

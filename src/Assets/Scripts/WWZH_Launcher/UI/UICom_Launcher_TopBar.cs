@@ -101,13 +101,13 @@ public class UICom_Launcher_TopBar : UIBase
         {
             case "Show":
                 {
-                    UI_Helper.DOTween_AnchroPosY(m_kUINode, 200f, 0.0f, false, 0.5f, fPlayAnimTimeLen);
+                    UI_Helper.DOTween_AnchorPosY(m_kUINode, 200f, 0.0f, false, 0.5f, fPlayAnimTimeLen);
                     fPlayAnimTimeLen += 0.5f;
                 }
                 break;
             case "Hide":
                 {
-                    UI_Helper.DOTween_AnchroPosY(m_kUINode, 200f, 0.0f, true, 0.5f, fPlayAnimTimeLen);
+                    UI_Helper.DOTween_AnchorPosY(m_kUINode, 200f, 0.0f, true, 0.5f, fPlayAnimTimeLen);
                     fPlayAnimTimeLen += 0.5f;
                 }
                 break;

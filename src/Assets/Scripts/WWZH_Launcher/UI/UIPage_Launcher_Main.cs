@@ -171,7 +171,7 @@ public class UIPage_Launcher_Main : UIBase, IDragHandler, IBeginDragHandler
         point_startPos.X = point_startPos.X - (int)m_kCursorOffset.x;
         point_startPos.Y = point_startPos.Y + (int)m_kCursorOffset.y;
 
-        UT_WinDLL.MoveWindos(UT_WinDLL.GetActiveWindow(), point_startPos.X, point_startPos.Y);
+        UT_WinDLL.MoveWindow(UT_WinDLL.GetActiveWindow(), point_startPos.X, point_startPos.Y);
     }
 
     #endregion

@@ -114,11 +114,11 @@ public class UICom_Launcher_Announce : UIBase
     public void OnBtn_News()
     {
         string kFilePath_LauncherConfig_Local = LC_LauncherFileHelper.GetFilePath(LC_LauncherFileHelper.DirType.DT_LOCAL_LAUNCHER, LC_LauncherFileHelper.FileType.FT_CONFIG);
-        string m_kAnnounce = UT_Helper.LoadTxtConfig(kFilePath_LauncherConfig_Local, "News");
-        Application.OpenURL(m_kAnnounce);
+        string kNewsUrl = UT_Helper.LoadTxtConfig(kFilePath_LauncherConfig_Local, "News");
+        Application.OpenURL(kNewsUrl);
     }
 
-    private UICom_Launcher_AnnounceTog AddTog(int categoryId, string toggleName, bool defalutSelected = false)
+    private UICom_Launcher_AnnounceTog AddTog(int categoryId, string toggleName, bool defaultSelected = false)
     {
         GameObject kGo_Clone = Instantiate(m_kGo_Tog, m_kTrans_TogContent);
         kGo_Clone.SetActive(true);
@@ -126,7 +126,7 @@ public class UICom_Launcher_Announce : UIBase
 
         UICom_Launcher_AnnounceTog kComTog = kGo_Clone.GetComponent<UICom_Launcher_AnnounceTog>();
         kComTog.Init(categoryId, toggleName);
-        kComTog.Select(defalutSelected);
+        kComTog.Select(defaultSelected);
         kComTog.AddListener(RefreshNews);
 
         return kComTog;
@@ -142,13 +142,13 @@ public class UICom_Launcher_Announce : UIBase
         kTplList.Clear();
 
         //拼接api
-        StringBuilder strReplyStr = new StringBuilder(string.Format("{0}{1}", kApiDomain, kAnnounce_News));
-        strReplyStr.Append(string.Format("?page=1&page_size={0}&category_id={1}", m_kInt_PageSize, categoryId));
-        MoonCommonLib.HttpTask httpTask1 = MoonCommonLib.HttpTask.Create(strReplyStr.ToString());
-        httpTask1.AddHeader("language", LC_Localization.Instance.GetReqHeaderValue());
+        StringBuilder strUrl = new StringBuilder(string.Format("{0}{1}", kApiDomain, kAnnounce_News));
+        strUrl.Append(string.Format("?page=1&page_size={0}&category_id={1}", m_kInt_PageSize, categoryId));
+        MoonCommonLib.HttpTask httpTask = MoonCommonLib.HttpTask.Create(strUrl.ToString());
+        httpTask.AddHeader("language", LC_Localization.Instance.GetReqHeaderValue());
 
         string kReplyStr = "";               //http返回字符串
-        httpTask1.GetResponse(out kReplyStr);
+        httpTask.GetResponse(out kReplyStr);
         if (kReplyStr.Length <= 0)
         {
             return;

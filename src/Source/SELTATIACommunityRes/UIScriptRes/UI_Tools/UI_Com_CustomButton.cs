@@ -334,15 +334,15 @@ public class UI_Com_CustomButton : Button
             m_OnLongPress.Invoke();
     }
 
-    protected void _triggerState(List<StatusImageEntry> kImageList, List<StatusTextEntry> kTextList, bool bInstan)
+    protected void _triggerState(List<StatusImageEntry> kImageList, List<StatusTextEntry> kTextList, bool bInstant)
     {
         for (int i = 0; i < kImageList.Count; i++)
         {
-            kImageList[i].Trigger(m_fColorMultiplier, m_fFadeDuration, bInstan);
+            kImageList[i].Trigger(m_fColorMultiplier, m_fFadeDuration, bInstant);
         }
         for (int i = 0; i < kTextList.Count; i++)
         {
-            kTextList[i].Trigger(m_fColorMultiplier, m_fFadeDuration, bInstan);
+            kTextList[i].Trigger(m_fColorMultiplier, m_fFadeDuration, bInstant);
         }
     }
 
