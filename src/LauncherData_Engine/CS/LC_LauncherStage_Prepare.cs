@@ -17,7 +17,7 @@ public class LC_LauncherStage_Prepare : LC_LauncherStageBase
         MainAPP.Instance.m_kLauncherLogic.StopCoroutine(m_kCoroutine);
     }
 
-    protected System.Collections.IEnumerator _asyncPrepare()
+    protected IEnumerator _asyncPrepare()
     {
         LC_LauncherLogic launcherLogic = MainAPP.Instance.m_kLauncherLogic;
         LC_LauncherLogic.LauncherLoadingInfo downloadingInfo = launcherLogic.LoadingInfo;

@@ -308,7 +308,7 @@ public class LC_LauncherLogic : MonoBehaviour
 
         if (!_checkNeedDownload())
         {
-            LoadingInfo.LoadingUpdate((long)PCInfo.fileSize, (long)PCInfo.fileSize, LC_Localization.Instance.Lang("Authenticating_Resource") + ": temp.zip");
+            LoadingInfo.LoadingUpdate(PCInfo.fileSize, PCInfo.fileSize, LC_Localization.Instance.Lang("Authenticating_Resource") + ": temp.zip");
             yield return null;
             LoadingInfo.End("");
             yield break;

@@ -41,7 +41,7 @@ public class UI_Helper
 
     public static Tweener DoTween_ScaleXAnim_Default(Transform kTransform, bool bReverse, float fAnimLength, float fDelayTime)
     {
-        kTransform.transform.DOKill();
+        kTransform.DOKill();
         if (!bReverse)
         {
             kTransform.localScale = new Vector3(0.0f, 0.6f, 1);
@@ -57,7 +57,7 @@ public class UI_Helper
 
     public static Tweener DoTween_ScaleYAnim_Default(Transform kTransform, bool bReverse, float fAnimLength, float fDelayTime)
     {
-        kTransform.transform.DOKill();
+        kTransform.DOKill();
         if (!bReverse)
         {
             kTransform.localScale = new Vector3(0.6f, 0.0f, 1);
@@ -73,7 +73,7 @@ public class UI_Helper
 
     public static Tweener DoTween_ScaleAnim_Default(Transform kTransform, bool bReverse, float fAnimLength, float fDelayTime)
     {
-        kTransform.transform.DOKill();
+        kTransform.DOKill();
         if (!bReverse)
         {
             kTransform.localScale = new Vector3(0.6f, 0.0f, 0.6f);

@@ -10,7 +10,7 @@ public class MainAPP : MonoSingleton<MainAPP>
     public LC_LauncherLogic m_kLauncherLogic;
     public UISys_Launcher m_kUISys_Launcher;
 
-    private MoonCommonLib.HttpTask _httpTask;
+    private HttpTask _httpTask;
     public HttpTask.HttpResult DownloadResult { get; private set; }
 
     void Start()

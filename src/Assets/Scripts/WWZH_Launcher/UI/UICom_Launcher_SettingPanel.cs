@@ -80,13 +80,13 @@ public class UICom_Launcher_SettingPanel : UIBase
         string kAutoStartup = UT_Helper.LoadTxtConfig(kConfigPath, "Config_AutoStartup");
         if (kAutoStartup != null)
         {
-            m_bConfig_AutoStartup = int.Parse(kAutoStartup) > 0 ? true : false;
+            m_bConfig_AutoStartup = int.Parse(kAutoStartup) > 0;
         }
 
         string kMinimizeToTrayOnGameStart = UT_Helper.LoadTxtConfig(kConfigPath, "Config_MinimizeToTrayOnGameStart");
         if (kMinimizeToTrayOnGameStart != null)
         {
-            m_bConfig_MinimizeToTrayOnGameStart = int.Parse(kMinimizeToTrayOnGameStart) > 0 ? true : false;
+            m_bConfig_MinimizeToTrayOnGameStart = int.Parse(kMinimizeToTrayOnGameStart) > 0;
         }
 
         string kGameDir = LC_LauncherFileHelper.GetDirPath(LC_LauncherFileHelper.DirType.DT_LOCAL_GAME);
@@ -214,7 +214,7 @@ public class UICom_Launcher_SettingPanel : UIBase
     {
         m_bConfig_AutoStartup = !m_bConfig_AutoStartup;
         string kConfigPath = LC_LauncherFileHelper.GetFilePath(LC_LauncherFileHelper.DirType.DT_LOCAL_LAUNCHER, LC_LauncherFileHelper.FileType.FT_PLAYERSETTING);
-        UT_Helper.SaveTxtConfig(kConfigPath, "Config_AutoStartup", m_bConfig_AutoStartup == true ? "1" : "0");
+        UT_Helper.SaveTxtConfig(kConfigPath, "Config_AutoStartup", m_bConfig_AutoStartup ? "1" : "0");
 
         UT_WinDLL.SetAutoStartup(m_bConfig_AutoStartup);
         _refreshUI();
@@ -224,7 +224,7 @@ public class UICom_Launcher_SettingPanel : UIBase
     {
         m_bConfig_MinimizeToTrayOnGameStart = !m_bConfig_MinimizeToTrayOnGameStart;
         string kConfigPath = LC_LauncherFileHelper.GetFilePath(LC_LauncherFileHelper.DirType.DT_LOCAL_LAUNCHER, LC_LauncherFileHelper.FileType.FT_PLAYERSETTING);
-        UT_Helper.SaveTxtConfig(kConfigPath, "Config_MinimizeToTrayOnGameStart", m_bConfig_MinimizeToTrayOnGameStart == true ? "1" : "0");
+        UT_Helper.SaveTxtConfig(kConfigPath, "Config_MinimizeToTrayOnGameStart", m_bConfig_MinimizeToTrayOnGameStart ? "1" : "0");
 
         _refreshUI();
     }

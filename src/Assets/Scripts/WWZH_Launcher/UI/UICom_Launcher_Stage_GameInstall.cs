@@ -40,7 +40,7 @@ public class UICom_Launcher_Stage_GameInstall : UIBase
         string directoryPath = UT_WinDLL.GetDir();
 
         //为空则取消选择
-        if (string.IsNullOrEmpty(directoryPath) == true)
+        if (string.IsNullOrEmpty(directoryPath))
         {
             directoryPath = LC_LauncherFileHelper.GetDirPath(LC_LauncherFileHelper.DirType.DT_LOCAL_GAME);
         }

@@ -67,7 +67,7 @@ public class UICom_Launcher_Announce : UIBase
         ClearUI();
 
         string kStr = "";
-        MoonCommonLib.HttpTask httpTask = MoonCommonLib.HttpTask.Create(kUrlCategories);
+        HttpTask httpTask = HttpTask.Create(kUrlCategories);
         httpTask.AddHeader("language", LC_Localization.Instance.GetReqHeaderValue());
         httpTask.GetResponse(out kStr);
 
@@ -144,7 +144,7 @@ public class UICom_Launcher_Announce : UIBase
         //拼接api
         StringBuilder strUrl = new StringBuilder(string.Format("{0}{1}", kApiDomain, kAnnounce_News));
         strUrl.Append(string.Format("?page=1&page_size={0}&category_id={1}", m_kInt_PageSize, categoryId));
-        MoonCommonLib.HttpTask httpTask = MoonCommonLib.HttpTask.Create(strUrl.ToString());
+        HttpTask httpTask = HttpTask.Create(strUrl.ToString());
         httpTask.AddHeader("language", LC_Localization.Instance.GetReqHeaderValue());
 
         string kReplyStr = "";               //http返回字符串
