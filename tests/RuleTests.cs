@@ -136,7 +136,7 @@ public class RuleTests
                 kEvent.m_eEventType = eType;
                 kEvent.m_kVariableMap.SetString(eType.ToString(), "detail of " + eType);
                 kEvent.m_kVariableMap.SetString("Error", "download detail");
-                kEvent.m_kVariableMap.SetString("Volumn", "C");
+                kEvent.m_kVariableMap.SetString("Volume", "C");
                 kEvent.m_kVariableMap.SetFloat("FreeSpace", 2.5f);
                 kEvent.m_kVariableMap.SetFloat("NeedSpace", 10f);
                 UT_Helper.NotifyEvent(kEvent);

@@ -7,7 +7,7 @@ public enum enum_EventType
     ET_FATAL_ERROR,                 //致命错误, text under ET_FATAL_ERROR, confirm quits
     ET_DOWNLOAD_ERROR,              //游戏下载错误, text under "Error"
     ET_GAME_INSTALL_DIR_ERROR,      //安装路径不可写入
-    ET_GAME_INSTALL_NO_SPACE,       //剩余空间不足, "Volumn"/"FreeSpace"/"NeedSpace"
+    ET_GAME_INSTALL_NO_SPACE,       //剩余空间不足, "Volume"/"FreeSpace"/"NeedSpace"
     ET_LAUNCHER_NEED_UPDATE,        //启动器需要更新
     ET_LAUNCHER_WAIT_FINISH_UPDATE, //启动器下载完成, 等待重启
     ET_GAME_NEED_UPDATE,            //游戏需要更新

@@ -1101,13 +1101,13 @@ public class LC_LauncherLogic : MonoBehaviour
 
         string strGameDir = LC_LauncherFileHelper.GetDirPath(LC_LauncherFileHelper.DirType.DT_LOCAL_GAME);
 
-        string strVolumn = strGameDir.Substring(0, strGameDir.IndexOf(':'));
+        string strVolume = strGameDir.Substring(0, strGameDir.IndexOf(':'));
 
         //valid
         bool bRet = true;
-        if (bRet && strVolumn.Length != 1) bRet = false;
+        if (bRet && strVolume.Length != 1) bRet = false;
 
-        float fFreeSpace = UT_WinDLL.GetHardDiskFreeSpace(strVolumn);
+        float fFreeSpace = UT_WinDLL.GetHardDiskFreeSpace(strVolume);
 
         if (bRet && fFreeSpace < fNeedSize) bRet = false;
 
@@ -1116,7 +1116,7 @@ public class LC_LauncherLogic : MonoBehaviour
         {
             LC_Event kEvent = new LC_Event();
             kEvent.m_eEventType = enum_EventType.ET_GAME_INSTALL_NO_SPACE;
-            kEvent.m_kVariableMap.SetString("Volumn", strVolumn);
+            kEvent.m_kVariableMap.SetString("Volume", strVolume);
             kEvent.m_kVariableMap.SetFloat("FreeSpace", fFreeSpace);
             kEvent.m_kVariableMap.SetFloat("NeedSpace", fNeedSize);
             UT_Helper.NotifyEvent(kEvent);

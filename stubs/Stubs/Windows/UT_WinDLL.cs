@@ -69,7 +69,7 @@ public static class UT_WinDLL
     }
 
     // free space in GB of the disk that holds the current directory (this machine has no volume letters)
-    public static float GetHardDiskFreeSpace(string strVolumn)
+    public static float GetHardDiskFreeSpace(string strVolume)
     {
         string strDir = Directory.GetCurrentDirectory();
         DriveInfo kDrive = DriveInfo.GetDrives().Where(d => strDir.StartsWith(d.RootDirectory.FullName)).OrderBy(d => d.RootDirectory.FullName.Length).Last();

@@ -123,12 +123,12 @@ public class UICom_Launcher_DialogTip : UIBase
             // 游戏安装路径错误,剩余空间不足
             case enum_EventType.ET_GAME_INSTALL_NO_SPACE:
                 {
-                    string volumn = m_kEvent.m_kVariableMap.GetString("Volumn");
+                    string kVolume = m_kEvent.m_kVariableMap.GetString("Volume");
                     float fFreeSpace = m_kEvent.m_kVariableMap.GetFloat("FreeSpace");
                     float fNeedSpace = m_kEvent.m_kVariableMap.GetFloat("NeedSpace");
 
                     m_kText_Title.text = LC_Localization.Instance.Lang("Remind");
-                    m_kText_Content.text = string.Format(LC_Localization.Instance.Lang("Determine_Install_Path"), volumn);      // 此磁盘
+                    m_kText_Content.text = string.Format(LC_Localization.Instance.Lang("Determine_Install_Path"), kVolume);      // 此磁盘
                     m_kText_Content.text += string.Format(LC_Localization.Instance.Lang("Not_Enough_Space_On_Disk"), fNeedSpace, fFreeSpace);
 
                     bShowCancelBtn = false;
