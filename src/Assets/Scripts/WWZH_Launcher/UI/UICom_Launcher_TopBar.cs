@@ -76,13 +76,13 @@ public class UICom_Launcher_TopBar : UIBase
         {
             case enum_Page.Game:
                 m_kUISys.ShowLiveWebViewer(false);
-                m_kTabGroup.SetTabSelect(1);
+                m_kTabGroup.SetTabSelect((ulong)enum_Page.Game);
                 m_kTextGame.color = Color.white;
                 m_kTextLive.color = new Color(22f/255f, 103f/255f, 154f / 255f);
                 break;
             case enum_Page.Live:
                 m_kUISys.ShowLiveWebViewer(true);
-                m_kTabGroup.SetTabSelect(2);
+                m_kTabGroup.SetTabSelect((ulong)enum_Page.Live);
                 m_kTextLive.color = Color.white;
                 m_kTextGame.color = new Color(22f / 255f, 103f / 255f, 154f / 255f);
                 break;
